@@ -1,0 +1,27 @@
+using UnityEngine;
+using VoxelBusters.Utility;
+
+namespace VoxelBusters.NativePlugins.Demo
+{
+	/// <summary>
+	/// Declares fields only; all behaviour comes from NPDisabledFeatureDemo.
+	/// </summary>
+	public class AddressBookDemo : NPDisabledFeatureDemo
+	{
+		#region Fields
+		
+		private float						m_eachColumnWidth;
+		
+		private float						m_eachRowHeight  				= 150f;
+		
+		private int							m_maxContactsToRender 			= 50;
+		
+		private AddressBookContact[]		m_contactsInfo;
+
+		private Texture[]					m_contactPictures;
+		
+		private GUIScrollView				m_contactsScrollView;
+		
+		#endregion
+	}
+}
