@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class Doors_Cabinet : MonoBehaviour {
-	public CabinetDoorDmg CabinetDoorDmg;
+	public crate_explosion CabinetDoorDmg;
 
 	private Animator doorAnimation;
 	private Transform doorTf;

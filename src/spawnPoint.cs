@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a component that spawns targets.
+/// </summary>
+public interface spawnPoint
+{
+}

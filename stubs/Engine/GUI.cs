@@ -1,0 +1,60 @@
+// Stand-in for Unity's immediate-mode GUI: labels are not drawn, only the last text is kept.
+namespace UnityEngine
+{
+    public enum TextAnchor
+    {
+        UpperLeft,
+        UpperCenter,
+        UpperRight,
+        MiddleLeft,
+        MiddleCenter,
+        MiddleRight,
+        LowerLeft,
+        LowerCenter,
+        LowerRight
+    }
+
+    public struct Rect
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
+    }
+
+    public class GUIStyleState
+    {
+        public Color textColor;
+    }
+
+    public class GUIStyle
+    {
+        public TextAnchor alignment;
+        public int fontSize;
+        public GUIStyleState normal = new GUIStyleState();
+    }
+
+    public static class GUI
+    {
+        // Read-back for hosts and tests.
+        public static string lastLabel { get; private set; }
+
+        public static void Label(Rect position, string text)
+        {
+            lastLabel = text;
+        }
+
+        public static void Label(Rect position, string text, GUIStyle style)
+        {
+            lastLabel = text;
+        }
+    }
+}
