@@ -65,7 +65,7 @@ public abstract class GameTest : IDisposable
     protected static GameControl Boot()
     {
         Build<ScreenManager>("ScreenManager", s => s.levelListFile = Resource("levellist.xml"));
-        var sound = Build<SoundControl>("SoundControl", s => s.channels = new[] { Obj("ch0").AddComponent<AudioSource>(), Obj("ch1").AddComponent<AudioSource>(), Obj("ch2").AddComponent<AudioSource>() });
+        Build<SoundControl>("SoundControl", s => s.channels = new[] { s.gameObject.AddComponent<AudioSource>(), s.gameObject.AddComponent<AudioSource>(), s.gameObject.AddComponent<AudioSource>() });
         var gc = Build<GameControl>("GameControl", g =>
         {
             g.bgmSource = g.gameObject.AddComponent<AudioSource>();
