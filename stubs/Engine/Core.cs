@@ -95,6 +95,7 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
+            Engine.FillSerialized(c);
             components.Add(c);
             if (activeInHierarchy) Engine.Wake(c);
             return c;
@@ -699,6 +700,20 @@ namespace UnityEngine
             foreach (Transform child in st)
                 CloneTree(child.gameObject, map, false).transform.SetParent(ct, false);
             return copy;
+        }
+
+        // Unity's serializer never leaves a script's array, list or string field null.
+        internal static void FillSerialized(Component c)
+        {
+            if (c.GetType().Assembly == typeof(Object).Assembly) return;
+            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(c) != null) continue;
+                Type t = f.FieldType;
+                if (t == typeof(string)) f.SetValue(c, "");
+                else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
+            }
         }
 
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
