@@ -66,6 +66,7 @@ using UnityEngine;using System.Collections;using System.Collections.Generic;usin
 
     public void SetApron(int apronid)
     {
+        currentMaterial = apronid;
         rend.sharedMaterial = material[apronid];
         GameControl.control.customChefApronLogo = apronid;
     }

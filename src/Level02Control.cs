@@ -16,4 +16,10 @@ public class Level02Control : MonoBehaviour
     {
         control = this;
     }
+
+    private void Start()
+    {
+        // The level opens on its intro (gameStatus 5): PomohAltIntro's hit then starts play.
+        GameControl.control.gameStatus = 5;
+    }
 }

@@ -17,4 +17,18 @@ public class Level05Control : MonoBehaviour
     {
         control = this;
     }
+
+    private void Start()
+    {
+        // The level opens on the pup's intro, waiting for its first hit (PepperPup_lvl5Intro).
+        GameControl.control.gameStatus = 5;
+        levelGamestate = 1;
+    }
+
+    private void Update()
+    {
+        // The intro's second hit (levelGamestate 3) starts play, as PomohAltIntro's hit does on level 2.
+        if (levelGamestate == 3 && GameControl.control.gameStatus == 5)
+            GameControl.control.gameStatus = 1;
+    }
 }

@@ -94,9 +94,6 @@ public class MoveToAlt6 : MonoBehaviour
                 source.Play();
                 rb.AddForce(0, 1500, 1500);
                 hitParticleFX1.SetActive(true);
-				GameControl.control.playerHits++;
-				GameControl.control.playerHitType[0]++;
-				GameControl.control.increaseScore("tomato_normal", true);
 				
                 StartCoroutine(destroyme(3f));
             }

@@ -125,10 +125,6 @@ public class PomohLvl11 : MonoBehaviour
                 rb.AddForce(0, 1500, 1500);
                 hitParticleFX1.SetActive(true);
 
-                GameControl.control.playerHits++;
-                GameControl.control.playerHitType[0]++;
-                GameControl.control.increaseScore("tomato_normal", true);
-
                 StartCoroutine(destroyme(3));
             }
         }       

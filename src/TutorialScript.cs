@@ -627,7 +627,18 @@ public class TutorialScript : MonoBehaviour
 
     public void MyCollisionEnter()
     {
-
+        // Each hit on a target counts down the hits that steps 5 and 7 wait for. Other steps
+        // ignore it.
+        if (waitingForAction && (currentSequence == 5 || currentSequence == 7))
+        {
+            waitingForActionTotal -= 1;
+            if (waitingForActionTotal == 0)
+            {
+                waitingForAction = false;
+                sequenceInst = sequenceIndex(nextSequence, false);
+                StartCoroutine(sequenceInst);
+            }
+        }
     }  
 
     public void actionWeaponButtonPress()

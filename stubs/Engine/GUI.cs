@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI: labels are not drawn, only the last text is kept.
+// Stand-in for Unity's immediate-mode GUI: labels are not drawn, only their texts are kept.
 namespace UnityEngine
 {
     public enum TextAnchor
@@ -47,14 +47,19 @@ namespace UnityEngine
         // Read-back for hosts and tests.
         public static string lastLabel { get; private set; }
 
+        // Read-back for hosts and tests: every label text, in order, until the host clears it.
+        public static readonly System.Collections.Generic.List<string> labels = new System.Collections.Generic.List<string>();
+
         public static void Label(Rect position, string text)
         {
             lastLabel = text;
+            labels.Add(text);
         }
 
         public static void Label(Rect position, string text, GUIStyle style)
         {
             lastLabel = text;
+            labels.Add(text);
         }
     }
 }

@@ -11,8 +11,8 @@ namespace DigitalRuby.PyroParticles
 
     /// <summary>
     /// An effect that runs for Duration seconds (if Duration > 0): Start plays the sound, Update
-    /// counts elapsed time and calls Stop when Duration has passed. Stop stops the sound and
-    /// destroys the gameObject StopTime seconds later.
+    /// counts elapsed time and calls Stop when Duration has passed. Stop destroys the gameObject
+    /// StopTime seconds later; the sound runs on until then (a derived effect fades it out).
     /// </summary>
     public class FireBaseScript : MonoBehaviour
     {
@@ -39,7 +39,6 @@ namespace DigitalRuby.PyroParticles
         {
             if (Stopped) return;
             Stopped = true;
-            if (AudioSource != null) AudioSource.Stop();
             Destroy(gameObject, StopTime);
         }
     }
