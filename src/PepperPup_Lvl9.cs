@@ -170,7 +170,7 @@ public class PepperPup_Lvl9 : MonoBehaviour
         // cycling to the start if necessary.
         destPoint = (destPoint + 1) % points.Length;
 
-        lifeTimer = Time.time + 5;
+        lifeTimerSet = Time.time + 5;
     }
 
     private void OnCollisionEnter(Collision collision)
@@ -197,7 +197,7 @@ public class PepperPup_Lvl9 : MonoBehaviour
         {
             if (hitCounter < 1)
             {
-                lifeTimer = Time.time + 10;//Extends the lifetime of this pepperpup when hit
+                lifeTimerSet = Time.time + 10;//Extends the lifetime of this pepperpup when hit
                 hitCounter++;
                 var contact = collision.contacts[0];
                 // Aligns the effect's up axis with the surface normal at the first contact point.
@@ -215,7 +215,7 @@ public class PepperPup_Lvl9 : MonoBehaviour
             }
             else
             {
-                lifeTimer = Time.time + 10; //Extends the lifetime of this pepperpup when hit
+                lifeTimerSet = Time.time + 10; //Extends the lifetime of this pepperpup when hit
                 hitCounter++;
                 // Also stops Update and any further hit handling.
                 am_i_hit = true;

@@ -147,9 +147,10 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
+            // As in Unity, an inactive object's scripts get no message (disabled scripts on an active one do).
             bool found = false;
             foreach (Component c in components.ToArray())
-                if (c is MonoBehaviour && c) found |= Engine.Call(c, methodName, value, true);
+                if (c is MonoBehaviour && c && activeInHierarchy) found |= Engine.Call(c, methodName, value, true);
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
@@ -159,7 +160,7 @@ namespace UnityEngine
             bool found = false;
             for (Transform t = transform; t != null; t = t.parent)
                 foreach (Component c in t.gameObject.components.ToArray())
-                    if (c is MonoBehaviour && c) found |= Engine.Call(c, methodName, value, true);
+                    if (c is MonoBehaviour && c && t.gameObject.activeInHierarchy) found |= Engine.Call(c, methodName, value, true);
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
@@ -323,7 +324,6 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {

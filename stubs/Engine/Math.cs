@@ -1,17 +1,8 @@
-// Stand-in for Unity's math types: Vector2/3/4, Quaternion, Mathf, Random, Color, Color32, with Unity's formulas.
+// Stand-in for Unity's math types: Vector3/4, Quaternion, Mathf, Random, Color, Color32, with Unity's formulas.
 using System;
 
 namespace UnityEngine
 {
-    public struct Vector2
-    {
-        public float x, y;
-        public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-        public override string ToString() => $"({x:F1}, {y:F1})";
-    }
-
     public struct Vector3 : IEquatable<Vector3>
     {
         public float x, y, z;
