@@ -87,7 +87,7 @@ public class ScoringWeaponsTests : GameTest
     {
         Build<FPS>("FPS", f => f.DisplayFPS = true);
         Engine.Step(75.25f);
-        Assert.EndsWith("Time: 01:15:025", GUI.lastLabel);
+        Assert.EndsWith("Time: 01:15:025", GUI.labels[^1]);
     }
 
     [Fact]

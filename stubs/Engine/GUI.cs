@@ -44,21 +44,16 @@ namespace UnityEngine
 
     public static class GUI
     {
-        // Read-back for hosts and tests.
-        public static string lastLabel { get; private set; }
-
         // Read-back for hosts and tests: every label text, in order, until the host clears it.
         public static readonly System.Collections.Generic.List<string> labels = new System.Collections.Generic.List<string>();
 
         public static void Label(Rect position, string text)
         {
-            lastLabel = text;
             labels.Add(text);
         }
 
         public static void Label(Rect position, string text, GUIStyle style)
         {
-            lastLabel = text;
             labels.Add(text);
         }
     }

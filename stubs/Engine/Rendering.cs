@@ -1,5 +1,7 @@
 // Stand-in for Unity's rendering types: renderers, materials, camera, particles and text assets (nothing is drawn).
 
+using System.Linq;
+
 namespace UnityEngine
 {
     public class Shader : Object
@@ -89,25 +91,7 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
 
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject go in Engine.AllGameObjects())
-                {
-                    if (!go.activeInHierarchy || go.tag != "MainCamera")
-                    {
-                        continue;
-                    }
-                    Camera cam = go.GetComponent<Camera>();
-                    if (cam != null && cam.enabled)
-                    {
-                        return cam;
-                    }
-                }
-                return null;
-            }
-        }
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
         // Plain perspective projection; screen origin at bottom left, like Unity.
         public Ray ScreenPointToRay(Vector3 position)

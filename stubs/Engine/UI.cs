@@ -1,4 +1,5 @@
 // Stand-in for Unity's UI and event-system components: plain state, nothing is drawn or raycast.
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -38,25 +39,7 @@ namespace UnityEngine.EventSystems
 
         public GameObject currentSelectedGameObject { get; private set; }
 
-        public static EventSystem current
-        {
-            get
-            {
-                foreach (GameObject go in Engine.AllGameObjects())
-                {
-                    if (!go.activeInHierarchy)
-                    {
-                        continue;
-                    }
-                    EventSystem es = go.GetComponent<EventSystem>();
-                    if (es != null && es.enabled)
-                    {
-                        return es;
-                    }
-                }
-                return null;
-            }
-        }
+        public static EventSystem current => FindObjectsOfType<EventSystem>().FirstOrDefault(e => e.enabled);
 
         public void SetSelectedGameObject(GameObject selected)
         {

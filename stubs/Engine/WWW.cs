@@ -21,7 +21,7 @@ namespace UnityEngine
     /// Posts the form when made; `yield return www;` waits until it is done. Setting the
     /// environment variable STATS_SERVICE_URL sends every request there instead of to the url given.
     /// </summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         public const string UrlVariable = "STATS_SERVICE_URL";
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -60,8 +60,6 @@ namespace UnityEngine
             }
             done = true;
         }
-
-        public void Dispose() { }
     }
 }
 

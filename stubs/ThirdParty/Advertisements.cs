@@ -14,7 +14,6 @@ namespace UnityEngine.Advertisements
     {
         public static bool isSupported = true;
         public static bool isInitialized { get; private set; }
-        public static string GameId { get; private set; }
         public static bool TestMode { get; private set; }
 
         /// <summary>For tests: the result the next Show reports (then reset to Failed).</summary>
@@ -22,7 +21,7 @@ namespace UnityEngine.Advertisements
 
         public static void Initialize(string gameId, bool testMode)
         {
-            GameId = gameId; TestMode = testMode; isInitialized = true;
+            TestMode = testMode; isInitialized = true;
         }
 
         /// <summary>Reports NextResult at once to options.resultCallback.</summary>

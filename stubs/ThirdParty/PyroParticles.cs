@@ -22,7 +22,7 @@ namespace DigitalRuby.PyroParticles
         public float Duration = 2f;
 
         protected float elapsed;
-        public bool Stopped { get; private set; }
+        bool stopped;
 
         protected virtual void Awake() { }
         protected virtual void Start()
@@ -31,14 +31,14 @@ namespace DigitalRuby.PyroParticles
         }
         protected virtual void Update()
         {
-            if (Stopped) return;
+            if (stopped) return;
             elapsed += Time.deltaTime;
             if (Duration > 0f && elapsed >= Duration) Stop();
         }
         public virtual void Stop()
         {
-            if (Stopped) return;
-            Stopped = true;
+            if (stopped) return;
+            stopped = true;
             Destroy(gameObject, StopTime);
         }
     }
@@ -49,9 +49,9 @@ namespace DigitalRuby.PyroParticles
     /// </summary>
     public class LoopingAudioSource
     {
-        public AudioSource AudioSource { get; private set; }
-        public float TargetVolume { get; private set; }
+        readonly AudioSource AudioSource;
         readonly float startTime, stopTime;
+        float TargetVolume;
         float fade;          // 0..1 envelope
         bool playing, stopping;
 

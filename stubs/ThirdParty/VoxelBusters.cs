@@ -9,11 +9,10 @@ public static class NPBinding
 
 namespace VoxelBusters.NativePlugins
 {
-    /// <summary>The sign-in service: only records that it was initialised.</summary>
+    /// <summary>The sign-in service: not available here, so initialising it does nothing.</summary>
     public class TwitterService
     {
-        public bool IsInitialised { get; private set; }
-        public void Initialise() { IsInitialised = true; }
+        public void Initialise() { }
     }
 
     /// <summary>A contact entry (named in fields only).</summary>
