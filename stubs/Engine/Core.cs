@@ -449,11 +449,14 @@ namespace UnityEngine
         /// <summary>A template object (a prefab): it and its children never run until instantiated.</summary>
         public static GameObject Prefab(string name) => new GameObject(name) { template = true };
 
-        /// <summary>Clears every object, routine, pending call and the clock, for a fresh run.</summary>
+        /// <summary>Destroys every object (their OnDisable and OnDestroy run) and clears routines, pending calls
+        /// and the clock, for a fresh run.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects) g.destroyed = true;
-            foreach (GameObject g in objects) foreach (Component c in g.components) c.destroyed = true;
+            bool wasRethrow = rethrow;
+            rethrow = false;
+            foreach (GameObject g in AllGameObjects()) if (g.transform.parent == null) DestroyNow(g);
+            rethrow = wasRethrow;
             objects.Clear(); pendingDestroys.Clear(); routines.Clear(); invokes.Clear();
             pendingScene = null; quitRequested = false;
             SceneManagement.SceneManager.active = new SceneManagement.Scene("");

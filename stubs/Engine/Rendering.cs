@@ -6,12 +6,6 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        public static Shader Find(string name)
-        {
-            Shader shader = new Shader();
-            shader.name = name;
-            return shader;
-        }
     }
 
     public class Material : Object
@@ -75,10 +69,6 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer
-    {
-    }
-
-    public class SkinnedMeshRenderer : Renderer
     {
     }
 
