@@ -24,14 +24,12 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !(o is null || o.destroyed);
         public override bool Equals(object o) => o is Object other ? this == other : o == null && destroyed;
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
-        public int GetInstanceID() => RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static void Destroy(Object obj, float t = 0f)
         {
             if (obj) Engine.pendingDestroys.Add((obj, Time.time + t));
         }
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -39,7 +37,6 @@ namespace UnityEngine
             if (go) go.transform.root.gameObject.persistent = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object =>
             Engine.AllGameObjects().Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components).OfType<T>().Where(c => c).ToArray();
@@ -102,8 +99,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault(c => (c as Object));
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => c && type.IsInstanceOfType(c));
-        public Component GetComponent(string type) => components.FirstOrDefault(c => c && c.GetType().Name == type);
         public T[] GetComponents<T>() => components.OfType<T>().Where(c => (c as Object)).ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) =>
             GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -114,15 +109,6 @@ namespace UnityEngine
             foreach (Transform child in transform)
                 list.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
             return list.ToArray();
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
         }
 
         public bool CompareTag(string t) => tag == t;
@@ -140,10 +126,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.AllGameObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
@@ -154,7 +136,6 @@ namespace UnityEngine
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool found = false;
@@ -164,7 +145,6 @@ namespace UnityEngine
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
     }
 
     public class Component : Object
@@ -176,12 +156,8 @@ namespace UnityEngine
         public override string name { get => go.name; set => go.name = value; }
         public string tag { get => go.tag; set => go.tag = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public Component GetComponent(string type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
         public bool CompareTag(string t) => go.tag == t;
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             go.SendMessage(methodName, value, options);
@@ -219,12 +195,7 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Engine.StopRoutines(c => c.owner == this && c.methodName == methodName);
         public void StopAllCoroutines() => Engine.StopRoutines(c => c.owner == this);
 
-        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation(this, methodName, Time.time + time, -1));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            Engine.invokes.Add(new Engine.Invocation(this, methodName, Time.time + time, repeatRate));
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.owner == this && i.method == methodName);
+        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation(this, methodName, Time.time + time));
 
         public static void print(object message) => Debug.Log(message);
     }
@@ -399,8 +370,6 @@ namespace UnityEngine
         static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
         public static void SetInt(string key, int value) => prefs[key] = value;
         public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static void SetString(string key, string value) => prefs[key] = value;
-        public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => prefs.ContainsKey(key);
         public static void DeleteAll() => prefs.Clear();
         public static void Save() { }
@@ -440,8 +409,8 @@ namespace UnityEngine
 
         internal class Invocation
         {
-            public MonoBehaviour owner; public string method; public float at, repeat;
-            public Invocation(MonoBehaviour o, string m, float at, float repeat) { owner = o; method = m; this.at = at; this.repeat = repeat; }
+            public MonoBehaviour owner; public string method; public float at;
+            public Invocation(MonoBehaviour o, string m, float at) { owner = o; method = m; this.at = at; }
         }
 
         public static IEnumerable<GameObject> AllGameObjects() => objects.Where(g => !g.destroyed).ToList();
@@ -481,8 +450,8 @@ namespace UnityEngine
             routines.RemoveAll(c => c.done);
             foreach (Invocation i in invokes.ToList().Where(i => i.at <= Time.time))
             {
-                if (i.repeat >= 0) i.at += Math.Max(i.repeat, 1e-4f); else invokes.Remove(i);
-                if (!i.owner) { invokes.Remove(i); continue; }
+                invokes.Remove(i);
+                if (!i.owner) continue;
                 if (!Call(i.owner, i.method, null, false))
                     Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
             }
