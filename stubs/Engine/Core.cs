@@ -132,7 +132,7 @@ namespace UnityEngine
             // As in Unity, an inactive object's scripts get no message (disabled scripts on an active one do).
             bool found = false;
             foreach (Component c in components.ToArray())
-                if (c is MonoBehaviour && c && activeInHierarchy) found |= Engine.Call(c, methodName, value, true);
+                if (c is MonoBehaviour && c && activeInHierarchy) found |= Engine.Call(c, methodName, value);
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
@@ -141,7 +141,7 @@ namespace UnityEngine
             bool found = false;
             for (Transform t = transform; t != null; t = t.parent)
                 foreach (Component c in t.gameObject.components.ToArray())
-                    if (c is MonoBehaviour && c && t.gameObject.activeInHierarchy) found |= Engine.Call(c, methodName, value, true);
+                    if (c is MonoBehaviour && c && t.gameObject.activeInHierarchy) found |= Engine.Call(c, methodName, value);
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
@@ -175,7 +175,7 @@ namespace UnityEngine
             {
                 if (isEnabled == value) return;
                 isEnabled = value;
-                if (awoken && gameObject.activeInHierarchy) Engine.Call(this, value ? "OnEnable" : "OnDisable", null, false);
+                if (awoken && gameObject.activeInHierarchy) Engine.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
         public bool isActiveAndEnabled => isEnabled && gameObject.activeInHierarchy;
@@ -443,20 +443,20 @@ namespace UnityEngine
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             foreach (Behaviour b in Running(false))
-                if (b.isActiveAndEnabled && !b.started && b) { b.started = true; StartRoutineFrom(b, Call(b, "Start", null, false, true)); }
+                if (b.isActiveAndEnabled && !b.started && b) { b.started = true; Call(b, "Start", null, out object r); StartRoutineFrom(b, r); }
             foreach (string message in new[] { "FixedUpdate", "Update" })
-                foreach (Behaviour b in Running(true)) if (b.isActiveAndEnabled && b) Call(b, message, null, false);
+                foreach (Behaviour b in Running(true)) if (b.isActiveAndEnabled && b) Call(b, message);
             foreach (Coroutine c in routines.ToList()) if (!c.done && Ready(c)) Advance(c);
             routines.RemoveAll(c => c.done);
             foreach (Invocation i in invokes.ToList().Where(i => i.at <= Time.time))
             {
                 invokes.Remove(i);
                 if (!i.owner) continue;
-                if (!Call(i.owner, i.method, null, false))
+                if (!Call(i.owner, i.method))
                     Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
             }
             foreach (string message in new[] { "LateUpdate", "OnGUI" })
-                foreach (Behaviour b in Running(true)) if (b.isActiveAndEnabled && b) Call(b, message, null, false);
+                foreach (Behaviour b in Running(true)) if (b.isActiveAndEnabled && b) Call(b, message);
             foreach (var d in pendingDestroys.ToList().Where(d => d.at <= Time.time))
             {
                 pendingDestroys.Remove(d);
@@ -489,8 +489,8 @@ namespace UnityEngine
         {
             if (c.awoken) return;
             c.awoken = true;
-            Call(c, "Awake", null, false);
-            if (c is Behaviour b && b.enabled && c) Call(c, "OnEnable", null, false);
+            Call(c, "Awake");
+            if (c is Behaviour b && b.enabled && c) Call(c, "OnEnable");
         }
 
         internal static void ActivationChanged(GameObject g, bool nowActive)
@@ -498,7 +498,7 @@ namespace UnityEngine
             foreach (Component c in g.components.ToList())
             {
                 if (nowActive && !c.awoken) Wake(c);
-                else if (c is Behaviour b && b.enabled) Call(c, nowActive ? "OnEnable" : "OnDisable", null, false);
+                else if (c is Behaviour b && b.enabled) Call(c, nowActive ? "OnEnable" : "OnDisable");
                 if (!nowActive && c is MonoBehaviour m) StopRoutines(r => r.owner == m);
             }
             foreach (Transform child in g.transform)
@@ -514,8 +514,8 @@ namespace UnityEngine
                 bool live = g.activeInHierarchy;
                 foreach (Component c in g.components.ToList())
                 {
-                    if (live && c is Behaviour b && b.enabled && c.awoken) Call(c, "OnDisable", null, false);
-                    if (c.awoken) Call(c, "OnDestroy", null, false);
+                    if (live && c is Behaviour b && b.enabled && c.awoken) Call(c, "OnDisable");
+                    if (c.awoken) Call(c, "OnDestroy");
                     c.destroyed = true;
                 }
                 g.transform.parent?.children.Remove(g.transform);
@@ -525,8 +525,8 @@ namespace UnityEngine
             else if (obj is Component c)
             {
                 if (c is Transform) return;
-                if (c is Behaviour b && b.enabled && c.awoken && c.gameObject.activeInHierarchy) Call(c, "OnDisable", null, false);
-                if (c.awoken) Call(c, "OnDestroy", null, false);
+                if (c is Behaviour b && b.enabled && c.awoken && c.gameObject.activeInHierarchy) Call(c, "OnDisable");
+                if (c.awoken) Call(c, "OnDestroy");
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
             }
@@ -547,25 +547,25 @@ namespace UnityEngine
             return methods[(type, name)] = found;
         }
 
-        internal static bool Call(Component target, string name, object arg, bool withArg) =>
-            Call(target, name, arg, withArg, false) is bool b ? b : true;
+        internal static bool Call(Component target, string name, object arg = null) => Call(target, name, arg, out _);
 
-        // Calls the method by name; an exception in it is logged, as Unity logs it, and the frame goes on.
-        internal static object Call(Component target, string name, object arg, bool withArg, bool wantResult)
+        // Calls the method by name; false if there is none. An exception in it is logged, as Unity logs
+        // it, and the frame goes on.
+        internal static bool Call(Component target, string name, object arg, out object result)
         {
+            result = null;
             MethodInfo m = FindMethod(target.GetType(), name);
-            if (m == null) return wantResult ? null : (object)false;
+            if (m == null) return false;
             try
             {
-                object r = m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg });
-                return wantResult ? r : true;
+                result = m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg });
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException);
                 if (rethrow) throw e.InnerException;
-                return wantResult ? null : (object)true;
             }
+            return true;
         }
 
         /// <summary>When true, an exception in a script fails the host's call instead of only being logged.</summary>
