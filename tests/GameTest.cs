@@ -75,6 +75,14 @@ public abstract class GameTest : IDisposable
         return gc;
     }
 
+    /// <summary>A tap: the button is down for one frame.</summary>
+    protected static void Tap()
+    {
+        Input.SetMouseButtonDown(0, true);
+        Engine.Step();
+        Input.SetMouseButtonDown(0, false);
+    }
+
     protected static Collision Hit(GameObject by, Vector3 point = default) =>
         new Collision(by, point, Vector3.up, Vector3.forward * 10);
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using EZCameraShake;
-using Opertoon.Panoply;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
@@ -22,13 +21,6 @@ public class TutorialCutsceneTests : GameTest
         ScreenManager.control.toTargetLevel(level, false);
         Engine.Step();
         return gc;
-    }
-
-    static void Tap()
-    {
-        Input.SetMouseButtonDown(0, true);
-        Engine.Step();
-        Input.SetMouseButtonDown(0, false);
     }
 
     static GameObject Shot(string name)
@@ -195,15 +187,22 @@ public class TutorialCutsceneTests : GameTest
     }
 
     [Fact]
-    public void Cutscene_TapsStepPanels_LastPanelMovesToNextLevel()
+    public void Cutscene_TapsStepPanels_LastPanelMovesToNextLevel_OnEachVisit()
     {
         GameControl gc = BootInto(0);
-        PanoplyCore.targetStep = 0;
-        var cut = Build<CutsceneControl>("Cutscene", c => c.lastPanel = 3);
-        Engine.Step();
-        Assert.True(SaveFile.Load().SaveDataList[1].Unlocked);
-        for (int i = 0; i < 4; i++) Tap(); // the tap after the last panel is dropped
-        Assert.Equal((3, 1), (cut.currentPanel, gc.currentLevel));
+        for (int visit = 1; visit <= 2; visit++)
+        {
+            var cut = Build<CutsceneControl>("Cutscene", c => c.lastPanel = 3);
+            Engine.Step();
+            Assert.True(SaveFile.Load().SaveDataList[1].Unlocked);
+            for (int i = 0; i < 4; i++) Tap(); // the tap after the last panel is dropped
+            Assert.Equal((3, 1), (cut.currentPanel, gc.currentLevel));
+            // Left for the menu, then opened again in the same session.
+            ScreenManager.control.toMenu();
+            Engine.Step();
+            ScreenManager.control.toIntro();
+            Engine.Step();
+        }
     }
 
     [Fact]
