@@ -19,6 +19,7 @@ void Start () {
         aSource = GetComponent<AudioSource>();
         myanimation = GetComponent<Animator>();
         myanimation.Play("Excited");
+        GameControl.control.availableTargets = GameControl.control.availableTargets + 1;
         StartCoroutine(SimulateProjectile());
     }
 

@@ -62,7 +62,7 @@ public class MoveToAlt : MonoBehaviour
         startScale = transform.localScale;
         agent.autoBraking = true;
 
-        // Counted here and decremented only when the hit shrink finishes.
+        // Counted here and decremented when the hit shrink finishes or the life limit ends it.
         GameControl.control.availableTargets++;
         // With no waypoints set in the inspector, falls back to ten named scene objects. Each one
         // must exist, or Find returns null and .transform throws.
@@ -329,7 +329,8 @@ public class MoveToAlt : MonoBehaviour
                 if (lifeTimer <= 0f)
                 {
                     lifeLimit = false;
-                    // Removed here without the shrink, the score or a change to availableTargets.
+                    // Removed here without the shrink or the score.
+                    GameControl.control.availableTargets--;
                     Destroy(transform.gameObject);
                 }
             }

@@ -296,6 +296,7 @@ public class MoveToAlt10 : MonoBehaviour
                 if (lifeTimer <= 0f)
                 {
                     lifeLimit = false;
+                    GameControl.control.availableTargets--;
                     Destroy(transform.gameObject);
                 }
             }

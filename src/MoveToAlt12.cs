@@ -165,7 +165,10 @@ public class MoveToAlt12 : MonoBehaviour
         if (reachedEndDestory == true)
         {
             if (destPoint == 0)
+            {
+                GameControl.control.availableTargets--;
                 Destroy(this.gameObject);
+            }
         }
     }
     void AddWaypoints()
@@ -311,6 +314,7 @@ public class MoveToAlt12 : MonoBehaviour
                 if (lifeTimer <= 0f)
                 {
                     lifeLimit = false;
+                    GameControl.control.availableTargets--;
                     Destroy(transform.gameObject);
                 }
             }

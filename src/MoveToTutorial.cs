@@ -47,6 +47,7 @@ public class MoveToTutorial : MonoBehaviour
         // startRun is deferred to the first Update. Setting the public iniRun to true again
         // restarts the run.
         iniRun = true;
+        GameControl.control.availableTargets = GameControl.control.availableTargets + 1;
 
 
         agent = GetComponent<NavMeshAgent>();
@@ -101,8 +102,8 @@ public class MoveToTutorial : MonoBehaviour
 
 
     /// <summary>
-    /// When the last waypoint becomes the destination, the object is destroyed at once, without the
-    /// shrink and without changing availableTargets.
+    /// When the last waypoint becomes the destination, the object is counted out once and destroyed
+    /// at once, without the shrink.
     /// </summary>
     void GotoNextPoint()
     {
@@ -123,6 +124,8 @@ public class MoveToTutorial : MonoBehaviour
 
         if (destPoint == (points.Length - 1))
         {
+            if (!runonce) GameControl.control.availableTargets = GameControl.control.availableTargets - 1;
+            runonce = true;
             Destroy(this.gameObject);
 		} else
         {

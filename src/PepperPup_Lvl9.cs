@@ -122,7 +122,7 @@ public class PepperPup_Lvl9 : MonoBehaviour
             aSource.PlayOneShot(soundLand[Random.Range(0, soundLand.Length)]);
         }
 
-        // Counted once per pup here, and ppOutofGame takes it back off.
+        // Counted once per pup here, and ppOutofGame or destroyme takes it back off.
         GameControl.control.availableTargets++;
     }
 
@@ -398,8 +398,8 @@ public class PepperPup_Lvl9 : MonoBehaviour
         GameControl.control.playerHitType[2]++;
         GameControl.control.increaseScore("pepper_angry", true);
 
-        // Balances the increment in Start.
-        GameControl.control.availableTargets--;
+        // Balances the increment in Start, unless destroyme already did.
+        if (!runonce) GameControl.control.availableTargets--;
 
         StartCoroutine(PupDisappear(2.0f, 0.5f));
 
@@ -466,6 +466,8 @@ public class PepperPup_Lvl9 : MonoBehaviour
     {
         yield return new WaitForSeconds(0.1f);
 
+        // Counts out a pup that leaves without its knock-out (ppOutofGame counts that), once.
+        if (!runonce && !am_i_hit) GameControl.control.availableTargets--;
         runonce = true;
 
         yield return new WaitForSeconds(time);

@@ -206,7 +206,7 @@ public class LaneTargetTests : GameTest
     [InlineData("MoveToAlt8_Event1", true, 150, 1, true, 0)]
     [InlineData("PepperPup_Lvl9", true, 300, 1, true, 0)]
     [InlineData("ComingSoon_Tom", true, 100, 1, true, 0)]
-    [InlineData("BreakWallSpawn", true, 100, 1, true, -1)]
+    [InlineData("BreakWallSpawn", true, 100, 1, true, 1)] // the second one spawned stays
     [InlineData("PomohFight", true, 100, 0, true, 0)]
     [InlineData("PomohSwing", false, 0, 0, true, 0)]
     [InlineData("QQKitty_Base", false, 0, 0, false, 0)]
@@ -246,6 +246,7 @@ public class LaneTargetTests : GameTest
             land?.Invoke();
             if (runner.GetComponent<PepperPup_Lvl9>()) runner.SendMessage("reachedGoal"); // the goal line's message
             Assert.True(Engine.RunUntil(() => !runner, 1200));
+            Assert.Equal(0, GameControl.control.availableTargets);
 
             TMP_Text text = level.textTargetMissed_TMP;
             Image[] health = level.healthPomoh;

@@ -93,9 +93,8 @@ public class TargetTests : GameTest
         Scene();
         var t = Target(type, points: inspectorPoints ? wpa : null);
         var agent = t.GetComponent<NavMeshAgent>();
-        bool counted = type != typeof(MoveToTutorial); // the tutorial target never counts itself in
         Engine.Step();
-        if (counted) Assert.Equal(1, gc.availableTargets);
+        Assert.Equal(1, gc.availableTargets);
 
         Land(t);
         Engine.Run(3);
@@ -116,7 +115,7 @@ public class TargetTests : GameTest
         Assert.Equal(score, gc.playerScore);
         Assert.Equal(score > 0 ? 1 : 0, gc.playerHits);
         Assert.Equal(score > 0 ? 1 : 0, gc.playerHitType[0]);
-        if (counted) Assert.Equal(0, gc.availableTargets);
+        Assert.Equal(0, gc.availableTargets);
     }
 
     [Theory]
@@ -171,14 +170,17 @@ public class TargetTests : GameTest
     [Theory]
     [InlineData(typeof(MoveToAlt7), false)] // reaches its goal point
     [InlineData(typeof(MoveToTutorial), false)] // reaches its last point
+    [InlineData(typeof(MoveToAlt12), false)] // reachedEndDestory: its route's end
     [InlineData(typeof(MoveToAlt7), true)]
     [InlineData(typeof(MoveToAlt6), true)]
     public void UnhitTargetLeavingByRouteEndOrTheBoxScoresNothingAndIsUncounted(Type type, bool falls)
     {
         Scene();
-        var t = Target(type);
+        var t = Target(type, m => type.GetField("reachedEndDestory")?.SetValue(m, true), type == typeof(MoveToAlt12) ? wpa : null);
         Engine.Step();
+        Assert.Equal(1, gc.availableTargets);
         Land(t);
+        t.SendMessage("finalStage", SendMessageOptions.DontRequireReceiver); // MoveToAlt12 stops hopping and runs
         Engine.Step();
         if (falls) t.transform.position = new Vector3(0, -20, 0);
         Assert.True(Engine.RunUntil(() => !t, 30 * 60));
@@ -213,17 +215,21 @@ public class TargetTests : GameTest
         Assert.True(t.GetComponent<Rigidbody>().useGravity);
     }
 
-    [Fact]
-    public void LifeLimitCountsFromPlayStartThenRemovesTheTarget()
+    [Theory]
+    [InlineData(typeof(MoveToAlt))]
+    [InlineData(typeof(MoveToAlt10))]
+    [InlineData(typeof(MoveToAlt12))]
+    public void LifeLimitCountsFromPlayStartThenRemovesTheTargetAndCountsItOut(Type type)
     {
         Scene();
         gc.gameStatus = 0;
-        var t = Target(typeof(MoveToAlt10), m => { ((MoveToAlt10)m).lifeLimit = true; ((MoveToAlt10)m).lifeTimerSet = 2; });
+        var t = Target(type, m => { type.GetField("lifeLimit").SetValue(m, true); type.GetField("lifeTimerSet").SetValue(m, 2f); });
         Engine.Run(5 * 60);
         Assert.True(t);
         gc.gameStatus = 1;
         Engine.Run(90);
         Assert.True(t);
         Assert.True(Engine.RunUntil(() => !t, 60));
+        Assert.Equal(0, gc.availableTargets);
     }
 }
