@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
+using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>Scoring and the overlay, weapons and their shots, the tap marker, the apron and the rewarded ad.</summary>
@@ -124,6 +125,96 @@ public class ScoringWeaponsTests : GameTest
             (MyLauncher.shotSelect.shotRegular, -1, 0),
             (MyLauncher.shotSelect.shotRegular, 1, 0),
         }, seen);
+    }
+
+    // A level's launcher as the scene holds it: a prefab per weapon number (the bowl a real
+    // Weapon_Bowl), the tap marker, the camera at the origin looking down +z and a crate 10 ahead.
+    static readonly Vector3 Tapped = new Vector3(0, 0, 9.5f), From = new Vector3(0, 0, 1);
+    static MyLauncher Launcher(int gameStatus, MyLauncher.shotSelect shot)
+    {
+        Boot().gameStatus = gameStatus;
+        MyLauncher.shotType = shot;
+        MyLauncher.objectShotNF = 0;
+        Build<EventSystem>("EventSystem");
+        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        Obj("Crate").AddComponent<BoxCollider>().transform.position = new Vector3(0, 0, 10);
+        Input.mousePosition = new Vector3(960, 540);
+        var bowl = Engine.Prefab("Bowl");
+        bowl.AddComponent<Rigidbody>().isKinematic = true;
+        Obj("Payload", parent: bowl);
+        bowl.AddComponent<Weapon_Bowl>();
+        return Build<MyLauncher>("Launcher", l =>
+        {
+            l.objectShots = new[] { "Fork", "Lettuce", null, "Fork", "Fork", "Ball" }
+                .Select(n => n == null ? bowl : Engine.Prefab(n)).ToArray();
+            foreach (var s in l.objectShots) if (!s.GetComponent<Rigidbody>()) s.AddComponent<Rigidbody>();
+            l.touchPoint = Engine.Prefab("Mark");
+            l.startPosition = From;
+        });
+    }
+
+    [Theory]
+    [InlineData(MyLauncher.shotSelect.shotRegular, "Fork", 1, 0)]
+    [InlineData(MyLauncher.shotSelect.shotReflect, "Lettuce", 1, 1)]
+    [InlineData(MyLauncher.shotSelect.shotRegular3, "Fork", 3, 0)]
+    [InlineData(MyLauncher.shotSelect.shotExploder, "Ball", 1, 1)]
+    public void Tap_in_play_throws_the_selected_shot_from_the_launcher_at_the_tap_and_counts_it(MyLauncher.shotSelect type, string name, int count, int nonFork)
+    {
+        var launcher = Launcher(1, type);
+        Tap();
+        var shots = Enumerable.Range(0, launcher.transform.childCount).Select(i => launcher.transform.GetChild(i).gameObject).ToArray();
+        Assert.Equal(count, shots.Length);
+        for (int i = 0; i < count; i++)
+        {
+            var rb = shots[i].GetComponent<Rigidbody>();
+            // Straight at the tap; three forks spread 5° either side of it.
+            Vector3 aim = Quaternion.AngleAxis(count == 1 ? 0 : 5f * (i - 1), Vector3.up) * (Tapped - From).normalized;
+            Assert.Equal((name + "(Clone)", From, false), (shots[i].name, shots[i].transform.position, rb.useGravity));
+            Assert.True(Vector3.Distance(aim, rb.velocity.normalized) < 1e-4f);
+        }
+        Assert.Equal(Tapped, Assert.Single(Named("Mark(Clone)")).transform.position);
+        var gc = GameControl.control;
+        Assert.Equal((1, 1, nonFork), (gc.playerShots, gc.playerShotType[(int)type - 1], MyLauncher.objectShotNF));
+    }
+
+    [Fact]
+    public void Bowl_tap_hands_the_tapped_point_to_the_bowl_which_arcs_there_from_the_launcher()
+    {
+        var launcher = Launcher(1, MyLauncher.shotSelect.shotArch);
+        Tap();
+        Assert.Equal(Tapped, launcher.targetCoordinates);
+        var bowl = launcher.transform.GetChild(0).GetComponent<Rigidbody>();
+        Assert.Equal(From, bowl.position);
+        Assert.True(Engine.RunUntil(() => !bowl.isKinematic, 120));
+        Assert.True(Vector3.Distance(Tapped, bowl.position) < 0.5f);
+        Assert.Equal(1, MyLauncher.objectShotNF);
+    }
+
+    [Fact]
+    public void Held_machinegun_throws_a_fork_each_interval_until_released()
+    {
+        var launcher = Launcher(1, MyLauncher.shotSelect.shotRegularX);
+        MyLauncher.machinegunMode = true;
+        Input.SetMouseButton(0, true);
+        Tap();
+        Engine.Run(5, 0.1f);
+        Input.SetMouseButton(0, false);
+        Engine.Run(5, 0.1f);
+        Assert.Equal((6, 6), (GameControl.control.playerShotType[4], launcher.transform.childCount));
+    }
+
+    [Theory]
+    [InlineData(1, true, MyLauncher.shotSelect.shotRegular)] // on a button
+    [InlineData(0, false, MyLauncher.shotSelect.shotRegular)] // in the menu
+    [InlineData(5, false, MyLauncher.shotSelect.shotRegular)] // in an intro
+    [InlineData(4, false, MyLauncher.shotSelect.shotNone)] // no weapon
+    public void No_shot_leaves_on_a_UI_tap_in_the_menu_in_an_intro_or_without_a_weapon(int status, bool onUI, MyLauncher.shotSelect type)
+    {
+        var launcher = Launcher(status, type);
+        EventSystem.current.pointerOverGameObject = onUI;
+        Tap();
+        Assert.Equal((0, 0), (launcher.transform.childCount, GameControl.control.playerShots));
+        Assert.Empty(Named("Mark(Clone)"));
     }
 
     [Theory]

@@ -49,6 +49,8 @@ public class TutorialCutsceneTests : GameTest
     {
         GameControl gc = BootInto(1);
         Build<EventSystem>("EventSystem");
+        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        var launcher = Build<MyLauncher>("Launcher", l => { l.objectShots = new[] { Shot("Fork") }; l.touchPoint = Engine.Prefab("Mark"); });
         var weapon = Build<WeaponSwitch>("WeaponIcon", w => w.gameObject.AddComponent<Animator>());
         var list = Enumerable.Range(0, 10).Select(i => new GameObject("Obj" + i, typeof(Animator))).ToArray();
         foreach (GameObject o in list) Obj("Target", "InactiveTarget", o);
@@ -85,7 +87,9 @@ public class TutorialCutsceneTests : GameTest
         Engine.Run(30);
         Assert.Equal((5, 4, MyLauncher.shotSelect.shotRegular), (tut.currentSequence, gc.gameStatus, MyLauncher.shotType));
 
-        ShotEnters(5, Obj("Fork(Clone)", "LauncherObject").AddComponent<BoxCollider>().gameObject);
+        Assert.True(Engine.RunUntil(() => !tut.routineActive));
+        Tap(); // the player's fork, thrown by the launcher
+        ShotEnters(5, launcher.transform.GetChild(0).gameObject);
         tut.MyCollisionEnter(); // a stray hit does not skip the weapon step
         Assert.Equal(6, tut.currentSequence);
         weapon.Animate(); // the weapon button
@@ -100,7 +104,7 @@ public class TutorialCutsceneTests : GameTest
         ShotEnters(7, lettuce);
         Assert.Equal(8, tut.currentSequence);
         Assert.True(Engine.RunUntil(() => tom.activeSelf));
-        Assert.Equal((1, 0, 1), (gc.gameStatus, gc.availableTargets, gc.playerShots));
+        Assert.Equal((1, 0, 2, 1), (gc.gameStatus, gc.availableTargets, gc.playerShots, gc.playerShotType[0]));
     }
 
     [Fact]

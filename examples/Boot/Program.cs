@@ -1,10 +1,11 @@
 // The start: does the engine's part. It builds the boot scene "Game" in code, runs its frames, goes
-// to a level through the menu's own button handler, builds the level's few objects, throws a fork
-// at a target and prints the result. Usage: dotnet run --project examples/Boot [-- --online]
+// to a level through the menu's own button handler, builds the level's few objects, taps over a
+// target so that the level's launcher throws a fork at it, and prints the result. Usage: dotnet run --project examples/Boot [-- --online]
 using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 static class Program
@@ -60,16 +61,35 @@ static class Program
             foreach (Type c in new[] { typeof(NavMeshAgent), typeof(Rigidbody), typeof(CharacterController), typeof(AudioSource) })
                 t.gameObject.AddComponent(c);
         });
-        GameControl.control.gameStatus = 1;
         Engine.Step();
+        GameControl.control.gameStatus = 1; // play, as the level's intro starts it
         target.SendMessage("OnCollisionEnter", new Collision(floor, Vector3.zero, Vector3.up, Vector3.down));
         Engine.Run(30);
 
-        // A thrown fork, and its hit: the engine tells both bodies.
-        GameObject fork = Add<Weapon_Fork>("Fork", f => { f.soundFx = blank; f.gameObject.AddComponent<Rigidbody>(); f.gameObject.AddComponent<CapsuleCollider>(); }).gameObject;
-        fork.tag = "LauncherObject";
-        GameControl.control.playerShots++;
+        // The launcher with its fork and tap marker, the weapon icon, the UI's event system and the
+        // camera 10 units behind the target; a tap over the target throws the selected fork.
+        GameObject forkPrefab = Engine.Prefab("Fork");
+        forkPrefab.tag = "LauncherObject";
+        forkPrefab.AddComponent<Rigidbody>();
+        forkPrefab.AddComponent<CapsuleCollider>();
+        forkPrefab.AddComponent<Weapon_Fork>().soundFx = blank;
+        GameObject mark = Engine.Prefab("TouchPoint");
+        mark.AddComponent<SpriteRenderer>();
+        mark.AddComponent<touchPointFX>();
+        MyLauncher launcher = Add<MyLauncher>("Launcher", l => { l.objectShots = new[] { forkPrefab }; l.touchPoint = mark; l.startPosition = new Vector3(0, 1, 0); });
+        WeaponSwitch weapon = Add<WeaponSwitch>("WeaponIcon", w => w.gameObject.AddComponent<Animator>());
+        Add<EventSystem>("EventSystem");
+        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.transform.position = target.transform.position + Vector3.back * 10;
         Engine.Step();
+        weapon.Animate(); // the weapon icon: the fork
+        Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2);
+        Input.SetMouseButtonDown(0, true);
+        Engine.Step();
+        Input.SetMouseButtonDown(0, false);
+        GameObject fork = launcher.transform.GetChild(0).gameObject;
+        Engine.Step();
+
+        // The fork's hit: the engine tells both bodies.
         fork.SendMessage("OnCollisionEnter", new Collision(target.gameObject, target.transform.position, Vector3.back, Vector3.forward * 20));
         target.SendMessage("OnCollisionEnter", new Collision(fork, target.transform.position, Vector3.back, Vector3.forward * 20));
         Engine.RunUntil(() => !target, 600);
@@ -82,6 +102,7 @@ static class Program
         Console.WriteLine("Target gone: " + !target);
         Console.WriteLine("Score: " + GameControl.control.playerScore);
         Console.WriteLine("Hits: " + GameControl.control.playerHits);
+        Console.WriteLine("Shots: " + GameControl.control.playerShots);
         Console.WriteLine("Available targets: " + GameControl.control.availableTargets);
         Console.WriteLine("Save file: " + Path.Combine(Application.persistentDataPath, "savefile.txt"));
         return target ? 1 : 0;

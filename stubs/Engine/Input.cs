@@ -4,6 +4,7 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly bool[] buttonsDown = new bool[3];
+        private static readonly bool[] buttonsHeld = new bool[3];
 
         public static Vector3 mousePosition { get; set; }
         public static int touchCount { get; set; }
@@ -17,6 +18,17 @@ namespace UnityEngine
         public static void SetMouseButtonDown(int button, bool down)
         {
             buttonsDown[button] = down;
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return button >= 0 && button < buttonsHeld.Length && buttonsHeld[button];
+        }
+
+        // The host holds a button from its press to its release.
+        public static void SetMouseButton(int button, bool held)
+        {
+            buttonsHeld[button] = held;
         }
     }
 
