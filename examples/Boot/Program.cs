@@ -1,6 +1,7 @@
 // The start: does the engine's part. It builds the boot scene "Game" in code, runs its frames, goes
 // to a level through the menu's own button handler, builds the level's few objects, taps over a
-// target so that the level's launcher throws a fork at it, and prints the result. Usage: dotnet run --project examples/Boot [-- --online]
+// target so that the level's launcher throws a fork at it, and prints the result.
+// Usage: dotnet run --project examples/Boot [-- --online]
 using System;
 using System.IO;
 using UnityEngine;
