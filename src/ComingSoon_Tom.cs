@@ -9,10 +9,7 @@ using UnityEngine.AI;
 public class ComingSoon_Tom : MonoBehaviour {
 	public Transform[] points;
 	private int destPoint = 0;
-	/// <summary>
-	/// Static, so every instance shares one agent, set by whichever Start runs last.
-	/// </summary>
-	private static NavMeshAgent agentTom = null;
+	private NavMeshAgent agentTom = null;
 	public Animator animTom;
 	public static int stageTom;
 	CharacterController cc;
@@ -46,7 +43,7 @@ public class ComingSoon_Tom : MonoBehaviour {
 	void Update() {
 		if (onFloor) {
 			// Choose the next destination point when the agent gets close to the current one.
-			if (agentTom.remainingDistance < 0.5f) {
+			if (agentTom.isActiveAndEnabled && !agentTom.pathPending && agentTom.remainingDistance < 0.5f) {
 				GotoNextPoint();
 			}
 

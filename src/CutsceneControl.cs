@@ -40,13 +40,19 @@ public class CutsceneControl : MonoBehaviour {
 
 		int sceneVal = 0;
 		SaveFile saveFile = SaveFile.Load(false);
-		// A known scene overwrites its saved entry and the one after it. An unknown scene appends
-		// both. An empty save gets only the current level.
+		// A known scene overwrites its saved entry and the one after it, appending that one when the
+		// scene's entry ends the list. An unknown scene appends both. An empty save gets only the
+		// current level.
 		if (saveFile.SaveDataList.Count > 0) {
 			sceneVal = saveFile.getSceneIndex(sceneNum);
 			if (sceneVal >= 0) {
 				saveFile.SaveDataList[sceneVal] = GameControl.control.CurrentSessionData[Index];
-				saveFile.SaveDataList[sceneVal + 1] = GameControl.control.CurrentSessionData[Index + 1];
+				if (sceneVal + 1 < saveFile.SaveDataList.Count) {
+					saveFile.SaveDataList[sceneVal + 1] = GameControl.control.CurrentSessionData[Index + 1];
+				}
+				else {
+					saveFile.SaveDataList.Add(GameControl.control.CurrentSessionData[Index + 1]);
+				}
 			}
 			else {
 				saveFile.SaveDataList.Add(GameControl.control.CurrentSessionData[Index]);

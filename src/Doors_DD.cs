@@ -4,9 +4,11 @@ public class Doors_DD : MonoBehaviour {
     private Animator doorAnimation;
     private Transform doorTf;
     /// <summary>
-    /// Static, so all Doors_DD instances share one open/closed flag.
+    /// Shared by every door of this type: the state the last door to move left, for the readers
+    /// (MoveToAlt, MetalDamage). Each door moves from its own state, isClosed.
     /// </summary>
     public static bool doorClosed;
+    bool isClosed;
     bool firstTime = true;
 
     void Start() {
@@ -14,10 +16,10 @@ public class Doors_DD : MonoBehaviour {
         doorTf = transform.Find("DoorLeft");
 
         if (doorTf.localRotation.eulerAngles.y < 1) {
-            doorClosed = true;
+            doorClosed = isClosed = true;
         }
         else {
-            doorClosed = false;
+            doorClosed = isClosed = false;
         }
         Invoke("animateDoor", Random.Range(6f, 10f));
     }
@@ -30,21 +32,21 @@ public class Doors_DD : MonoBehaviour {
             // Until gameStatus first reaches 1, retries come every 6 to 10 s. After that, a paused
             // game retries every 4 s because both bounds stay at 4.
             firstTime = false;
-            if (doorClosed) {
+            if (isClosed) {
                 randTimeA = Random.Range(2f, 3f);
                 randTimeB = Random.Range(4f, 6f);
                 // The integer overload excludes the maximum: opening speed is 1 to 4 and closing
                 // speed is 2 to 8.
                 doorAnimation.speed = Random.Range(1, 5);
                 doorAnimation.Play("Cabinet_DD_Opening");
-                doorClosed = false;
+                doorClosed = isClosed = false;
             }
             else {
                 randTimeA = Random.Range(2f, 4f);
                 randTimeB = Random.Range(5f, 9f);
                 doorAnimation.speed = Random.Range(2, 9);
                 doorAnimation.Play("Cabinet_DD_Closing");
-                doorClosed = true;
+                doorClosed = isClosed = true;
             }
         }
         if (firstTime) {

@@ -14,9 +14,11 @@ public class Doors_DD_Launcher : MonoBehaviour, spawnPoint {
 	private Animator doorAnimation;
 	private Transform doorTf;
 	/// <summary>
-	/// Static, so every launcher and every other reader of this flag shares one door state.
+	/// Shared by every launcher: the state the last door to move left, for MetalDamage. Each
+	/// launcher opens and closes from its own state, isClosed.
 	/// </summary>
 	public static bool doorClosed;
+	bool isClosed;
 
     public bool doorBusy = false;
     Vector3 popForce;
@@ -32,9 +34,9 @@ public class Doors_DD_Launcher : MonoBehaviour, spawnPoint {
 		doorTf = transform.Find("DoorLeft");
 
 		if (doorTf.localRotation.eulerAngles.y < 1) {
-			doorClosed = true;
+			doorClosed = isClosed = true;
 		} else {
-			doorClosed = false;
+			doorClosed = isClosed = false;
 		}
 
 		if (doorType == 0) {
@@ -46,7 +48,7 @@ public class Doors_DD_Launcher : MonoBehaviour, spawnPoint {
 		elapsedTime = Time.time - startTime;
 		// doorOpenTime starts at 0, so an open door closes on the next frame unless spawnTarget
 		// has pushed the deadline forward.
-		if (doorOpenTime < elapsedTime && !doorClosed) {
+		if (doorOpenTime < elapsedTime && !isClosed) {
 			doorControl("close");
 		}
 	}
@@ -65,12 +67,12 @@ public class Doors_DD_Launcher : MonoBehaviour, spawnPoint {
 		if (doorAction == "open") {
 			doorAnimation.speed = doorSpeed;
 			doorAnimation.Play("Cabinet_DD_Opening");
-			doorClosed = false;
+			doorClosed = isClosed = false;
 		}
 		else {
 			doorAnimation.speed = doorSpeed;
 			doorAnimation.Play("Cabinet_DD_Closing");
-			doorClosed = true;
+			doorClosed = isClosed = true;
 		}
 	}
 

@@ -3,7 +3,12 @@ using UnityEngine;
 public class Doors_SD : MonoBehaviour {
 	private Animator doorAnimation;
 	private Transform doorTf;
+	/// <summary>
+	/// Shared by every door of this type: the state the last door to move left, for the readers
+	/// (MoveToAlt, MetalDamage). Each door moves from its own state, isClosed.
+	/// </summary>
 	public static bool doorClosed;
+	bool isClosed;
 	bool firstTime=true;
 
 	void Start () {
@@ -12,9 +17,9 @@ public class Doors_SD : MonoBehaviour {
 
 		// The door counts as closed only while its local y rotation is below 1 degree.
 		if (doorTf.localRotation.eulerAngles.y < 1) {
-			doorClosed = true;
+			doorClosed = isClosed = true;
 		} else {
-			doorClosed = false;
+			doorClosed = isClosed = false;
 		}
 		Invoke("animateDoor", Random.Range(6f, 10f));
 	}
@@ -27,20 +32,20 @@ public class Doors_SD : MonoBehaviour {
 			// Until gameStatus first reaches 1, retries come every 6 to 10 s. After that, a paused
 			// game retries every 4 s.
 			firstTime = false;
-			if (doorClosed) {
+			if (isClosed) {
 				randTimeA = Random.Range (2f, 3f);
 				randTimeB = Random.Range (4f, 6f);
 				// The integer Random.Range excludes its maximum, giving opening speeds of 1 to 4
 				// and closing speeds of 2 to 8.
 				doorAnimation.speed = Random.Range (1, 5);
 				doorAnimation.Play ("Cabinet_SD_Opening");
-				doorClosed = false;
+				doorClosed = isClosed = false;
 			} else {
 				randTimeA = Random.Range (2f, 4f);
 				randTimeB = Random.Range (5f, 9f);
 				doorAnimation.speed = Random.Range (2, 9);
 				doorAnimation.Play ("Cabinet_SD_Closing");
-				doorClosed = true;
+				doorClosed = isClosed = true;
 			}
 		}
 		if( firstTime ) {

@@ -127,7 +127,7 @@ public class MoveToAlt : MonoBehaviour
             {
                 // Advances once within 3 units. GotoNextPoint has already moved destPoint on, so
                 // the route wraps around.
-                if (agent.remainingDistance < 3.0f)
+                if (!agent.pathPending && agent.remainingDistance < 3.0f)
                     GotoNextPoint();
 
 

@@ -80,7 +80,7 @@ public class MoveToAlt10 : MonoBehaviour
                 {
                     // Choose the next destination point when the agent gets
                     // close to the current one.
-                    if (agent.remainingDistance < 2.0f)
+                    if (!agent.pathPending && agent.remainingDistance < 2.0f)
                         GotoNextPoint();
                 }
             }
@@ -161,10 +161,10 @@ public class MoveToAlt10 : MonoBehaviour
     {
         // the pomoh is on the shelf.. detect it hitting the floor then remove the "shelf"
         // animation from the array and assign a new animation to it.
-        if (pomohActive == false)
+        if (pomohActive == false && pomohHit == false)
         {
             // The first contact with room geometry or the floor counts as landing. It happens only
-            // once, since pomohActive then stays true.
+            // once, since pomohActive then stays true, and never after a hit.
             if (collision.gameObject.CompareTag("RoomObject") || collision.gameObject.CompareTag("Floor"))
             {
                 Debug.Log("Here is Pomoh(" + this.gameObject.name + ")");

@@ -95,7 +95,7 @@ public class MoveToAlt12 : MonoBehaviour
                 {
                     // Choose the next destination point when the agent gets
                     // close to the current one.
-                    if (agent.remainingDistance < 2.0f)
+                    if (!agent.pathPending && agent.remainingDistance < 2.0f)
                         GotoNextPoint();
                 }
             }
@@ -345,12 +345,12 @@ public class MoveToAlt12 : MonoBehaviour
         float startTime = Time.time;
         Vector3 startPosition = groundPosition;
 
-        // Adds the current y on top of groundPosition, which already holds it. With a ground y of
-        // 2 and jumpHeight 20, the target y is 24.
+        // The hop heights are above groundPosition. With a ground y of 2 and jumpHeight 20, the
+        // target y is 22.
         Vector3 targetPosition = groundPosition + new Vector3(0f,
-            transform.position.y + jumpHeight, 0f);
+            jumpHeight, 0f);
         Vector3 targetPosition2 = groundPosition + new Vector3(0f,
-            transform.position.y + jumpHeight2, 0f);
+            jumpHeight2, 0f);
 
         while (repeat)
         {

@@ -106,7 +106,7 @@ public class MoveToAlt2 : MonoBehaviour {
             if (!this.am_i_hit) {
                 // Choosing the next point within 3 units keeps the agent moving instead of
                 // stopping at each waypoint.
-                if (agent.remainingDistance < 3f) {
+                if (agent.isActiveAndEnabled && !agent.pathPending && agent.remainingDistance < 3f) {
                     GotoNextPoint();
                 }
 

@@ -88,7 +88,7 @@ public class MoveToAlt3 : MonoBehaviour {
                 // 3 units of the destination ends the target.
                 if (lifeTimer <= 0.0f && lifeTimerFlag) {
                     StartCoroutine(destroyme(0f));
-                } else if (agent.remainingDistance < 3.0f) {
+                } else if (!agent.pathPending && agent.remainingDistance < 3.0f) {
                     Debug.Log("here");
                     StartCoroutine(destroyme(0.5f));
                 }

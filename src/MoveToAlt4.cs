@@ -219,7 +219,7 @@ public class MoveToAlt4 : MonoBehaviour
                             myanimation.Play("Run");
                         }
 
-                        if (agent.remainingDistance < stoppingDistance)
+                        if (!agent.pathPending && agent.remainingDistance < stoppingDistance)
                         {
                             GotoNextPoint();
                         }
@@ -275,8 +275,8 @@ public class MoveToAlt4 : MonoBehaviour
                 }
             }
 
-            // Play area box: x within ±60, y within -10 to 100, z within -80 to 90. Hit characters
-            // are skipped because their removal is already scheduled.
+            // Play area box: x within ±60, y within -10 to 100, z within -80 to 90. Hit characters,
+            // and any whose removal has begun (runonce), are skipped: theirs is already scheduled.
             if ((rb.position.z > 90) ||
                  (rb.position.z < -80) ||
                  (rb.position.y > 100) ||
@@ -284,7 +284,7 @@ public class MoveToAlt4 : MonoBehaviour
                  (rb.position.x > 60) ||
                  (rb.position.x < -60))
             {
-                if (!am_i_hit)
+                if (!am_i_hit && !runonce)
                 {
                     StartCoroutine(destroyme(0));
                 }

@@ -83,7 +83,7 @@ public class MoveToAlt5 : MonoBehaviour
                 }
                 // Within 3 units of the destination counts as arrival; otherwise the destination
                 // is re-aimed at the last waypoint every frame.
-                if (agent.remainingDistance < 3)
+                else if (!agent.pathPending && agent.remainingDistance < 3)
                 {
                     StartCoroutine(destroyme(0));
                 }

@@ -65,7 +65,7 @@ public class MoveToAlt6 : MonoBehaviour
             if (!am_i_hit)
             {
                 // Switches only when almost on the point, within 0.1 units.
-                if (agent.remainingDistance < 0.1f)
+                if (!agent.pathPending && agent.remainingDistance < 0.1f)
                 {
 
                     GotoNextPoint();

@@ -200,7 +200,7 @@ public class MoveToAlt7 : MonoBehaviour {
 							myanimation.speed = 1.6f;
 							myanimation.Play ("Run"); 			
 						}
-						if (agent.remainingDistance < getPointByDistance) {
+						if (!agent.pathPending && agent.remainingDistance < getPointByDistance) {
 							GotoNextPoint ();
 						}
 					}

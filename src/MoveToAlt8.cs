@@ -203,7 +203,7 @@ public class MoveToAlt8 : MonoBehaviour {
 							myanimation.speed = 1.6f;
 							myanimation.Play ("Run"); 			
 						}
-						if (agent.remainingDistance < getPointByDistance) {
+						if (!agent.pathPending && agent.remainingDistance < getPointByDistance) {
 							GotoNextPoint ();
 						}
 					}
@@ -263,9 +263,9 @@ public class MoveToAlt8 : MonoBehaviour {
 
 			// DESTROY OUTSIDE
 			if (rb.position.z > 90f || rb.position.z < -80 || rb.position.y > 100f || rb.position.y < -10f || rb.position.x > 60f || rb.position.x < -60f) {
-				// Outside this box an unhit target starts removal. Hit ones are already on their
-				// way out.
-				if (!am_i_hit) {
+				// Outside this box an unhit target starts removal once. Hit ones, and any whose
+				// removal has begun (runonce), are already on their way out.
+				if (!am_i_hit && !runonce) {
 					// A delay of 0 still runs the 0.6 second shrink, which lowers
 					// availableTargets.
 					StartCoroutine(destroyme(0f));

@@ -187,7 +187,7 @@ public class MoveToAlt8_Event1 : MonoBehaviour
 
                 // Checked every frame. The route moves on once the agent is within 2 units of its
                 // current destination.
-                if (agent.remainingDistance < 2f)
+                if (!agent.pathPending && agent.remainingDistance < 2f)
                 {
                     GotoNextPoint();
                 }
@@ -388,6 +388,8 @@ public class MoveToAlt8_Event1 : MonoBehaviour
 
         while (elapse_time < flightDuration)
         {
+            // A hit ends the flight: the body falls under physics and never takes the route.
+            if (am_i_hit) yield break;
             // Translate works in local space. After LookRotation, local z points at the target, so
             // z carries the horizontal advance and y carries the vertical speed minus gravity ×
             // time.

@@ -145,7 +145,7 @@ public class MoveToAlt9 : MonoBehaviour
             {
 
 
-                if (agent.remainingDistance < 3f)
+                if (agent.isActiveAndEnabled && !agent.pathPending && agent.remainingDistance < 3f)
                 {
                     GotoNextPoint();
                 }

@@ -157,7 +157,7 @@ public class MoveToTutorial : MonoBehaviour
 
 
                 // The next waypoint is chosen once the agent is within 3 units.
-                if (agent.remainingDistance < 3f)
+                if (!agent.pathPending && agent.remainingDistance < 3f)
                 {
                     GotoNextPoint();
                 }

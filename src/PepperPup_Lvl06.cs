@@ -76,6 +76,12 @@ public class PepperPup_Lvl06 : MonoBehaviour
             part2();
         }
     }
+    private void Update()
+    {
+        // Runs the route round once part2 has handed the dog to its agent.
+        if (agent.isActiveAndEnabled && !agent.pathPending && agent.remainingDistance < 1f)
+            GotoNextPoint();
+    }
     void GotoNextPoint()
     {
         // Returns if no points have been set up

@@ -147,7 +147,7 @@ public class PepperPup_Lvl9 : MonoBehaviour
                 {
                     // Choose the next destination point when the agent gets
                     // close to the current one.
-                    if ((agent.isActiveAndEnabled) && (agent.remainingDistance < 1f))
+                    if ((agent.isActiveAndEnabled) && (!agent.pathPending) && (agent.remainingDistance < 1f))
                         GotoNextPoint();
                 }
             }

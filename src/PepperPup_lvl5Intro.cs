@@ -95,7 +95,7 @@ public class PepperPup_lvl5Intro : MonoBehaviour
     void Update()
     {
         // No new destination while paused, or while the agent is off before ppStartRunning.
-        if ((agent.isActiveAndEnabled) && (Time.timeScale > 0) && (agent.remainingDistance < 1f))
+        if ((agent.isActiveAndEnabled) && (Time.timeScale > 0) && (!agent.pathPending) && (agent.remainingDistance < 1f))
             GotoNextPoint();
     }
 

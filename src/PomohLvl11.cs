@@ -92,7 +92,7 @@ public class PomohLvl11 : MonoBehaviour
             if (am_i_hit == false)
             {
                 // runonce2 ensures the climb starts only once.
-                if (agent.remainingDistance < 0.1f && !runonce2)                
+                if (!runonce2 && !agent.pathPending && agent.remainingDistance < 0.1f)                
                 {
                     runonce2 = true;
                     StartCoroutine(ClimbTable());

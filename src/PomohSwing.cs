@@ -66,6 +66,8 @@ public class PomohSwing : MonoBehaviour
 		pomohHit = true;
 		aSource.PlayOneShot(pomohHitFx);
 		hitParticleFX1.SetActive(true);
+		// Speed 1 again, after Start's hold of the Dangle pose.
+		pomohAnim.speed = 1;
 		pomohAnim.Play("Excited");
 		// Unparented so physics moves it on its own instead of with the swing.
 		pomohObj.transform.parent = null;

@@ -62,7 +62,7 @@ public class PotExplosion : MonoBehaviour
         Vector3 potPosition = transform.position + new Vector3(0, 5, 0);
         GameObject currentModel = Instantiate(prefabModel1, potPosition, Quaternion.identity);
 
-        popForce = new Vector3(Random.Range(-1100f, 1100f), Random.Range(1000f, 1800f), Random.Range(-500f, 1200f)); 
+        Vector3 popForce = new Vector3(Random.Range(-1100f, 1100f), Random.Range(1000f, 1800f), Random.Range(-500f, 1200f)); 
         currentModel.transform.rotation = Quaternion.Euler(0, 180, 0);
         currentModelRB = currentModel.GetComponentInChildren<Rigidbody>() as Rigidbody;
         currentModelRB.AddForce(popForce);

@@ -25,6 +25,7 @@ public class SceneFile{
 
 		if(!txtAsset){
 			Debug.Log ("SceneList Not Found");
+			return new SceneFile();
 		}
 
 		using (var stream = new StringReader(txtAsset.text)) 

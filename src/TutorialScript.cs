@@ -96,10 +96,10 @@ public class TutorialScript : MonoBehaviour
         }
 
         //Save after update
-        int currentSceneIndex = GameControl.control.currentLevel;
+        int currentSceneIndex = GameControl.control.CurrentSessionData.FindIndex(d => d.levelSceneName == currentLevelScene);
         int currentSceneIndex2 = 0;
-        // The session list is indexed by currentLevel, which assumes entry i holds level i. The
-        // save file, by contrast, is matched by scene name, and the entry is replaced or appended.
+        // The session entry and the save file's entry are both matched by scene name, and the
+        // save's entry is replaced or appended.
         SaveFile SaveFileTemp = SaveFile.Load();
         if (SaveFileTemp.SaveDataList.Count > 0)
         {

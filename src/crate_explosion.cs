@@ -81,11 +81,11 @@ public class crate_explosion : MonoBehaviour {
 						
 					//Offsetting the explosion only on the outer sides so the targets arent affected
 					explosionSource.isKinematic = false;
-					crateSides[i].AddExplosionForce(exPower, exOffset, exRadius, exUpforce);
+					crateSides[i].AddExplosionForce(exPower, transform.position + exOffset, exRadius, exUpforce);
 				}
 				
 				//Explode inner sides of crate
-				explosionSource.AddExplosionForce(exPower, exOffset, exRadius, exUpforce);
+				explosionSource.AddExplosionForce(exPower, transform.position + exOffset, exRadius, exUpforce);
 				
 				// Counted as hit type index 1 in GameControl.
 				GameControl.control.playerHitType[1]++;

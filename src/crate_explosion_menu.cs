@@ -56,7 +56,7 @@ public class crate_explosion_menu : MonoBehaviour {
 
 			// SET THE EPICENTER OFFSET
 			Vector3 exOffset = new Vector3(0f,2f,0f);
-				// The offset is a world position, (0, 2, 0), not relative to the crate.
+				// The offset is taken from the crate's own position.
 				aSource.PlayOneShot(soundFx[1]);
 				
 			//Explode outer sides of crate
@@ -66,11 +66,11 @@ public class crate_explosion_menu : MonoBehaviour {
 					
 				//Offsetting the explosion only on the outer sides so the targets arent affected
 				explosionSource.isKinematic = false;
-				crateSides[i].AddExplosionForce(exPower, exOffset, exRadius, exUpforce);
+				crateSides[i].AddExplosionForce(exPower, transform.position + exOffset, exRadius, exUpforce);
 			}
 			
 			//Explode inner sides of crate
-			explosionSource.AddExplosionForce(exPower, exOffset, exRadius, exUpforce);
+			explosionSource.AddExplosionForce(exPower, transform.position + exOffset, exRadius, exUpforce);
 
 			// With destroyAfterBreak off, toIntro is never called from here.
 			if (destroyAfterBreak) {

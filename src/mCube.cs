@@ -43,7 +43,7 @@ public class mCube : MonoBehaviour {
 	/// Rigidbody of mass over 0.25 on the other object.
 	/// </summary>
 	void mCubeCollision(Collision collision) {
-		if((collision.relativeVelocity.magnitude > 3) && collision.rigidbody.mass > 0.25f && !exploded) {
+		if((collision.relativeVelocity.magnitude > 3) && collision.rigidbody != null && collision.rigidbody.mass > 0.25f && !exploded) {
 			exploded = true;
 			mainCube.SetActive(false);
 			cubeContainer.SetActive(true);

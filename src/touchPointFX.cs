@@ -60,8 +60,9 @@ public class touchPointFX : MonoBehaviour {
                 transform.localScale = Vector3.Lerp(transform.localScale, startScale * targetFinalMulitplier, Time.deltaTime * shrinkSpeed);
                 // Uses shrinkSpeed so the fade keeps pace with the shrink.
                 sRenderer.color = Vector4.Lerp(sRenderer.color,spriteColor, Time.deltaTime * shrinkSpeed);
-                // With startScale 1 and multiplier 0.1, it ends below 0.095 and snaps to 0.1.
-                if (transform.localScale.y < startScale.y * targetFinalMulitplier * 0.95f){
+                // The lerp approaches from above, so with startScale 1 and multiplier 0.1 it ends
+                // below 0.105 and snaps to 0.1.
+                if (transform.localScale.y < startScale.y * targetFinalMulitplier * 1.05f){
                     animStage = 2;
                     Vector3 newScale = new Vector3(startScale.x * targetFinalMulitplier, startScale.y * targetFinalMulitplier, startScale.z * targetFinalMulitplier);
                     transform.localScale = newScale;

@@ -168,7 +168,9 @@ public class BootNavigationTests : GameTest
         var message = Obj("MessageCanvas");
         var side = Obj("Side").AddComponent<Rigidbody>();
         side.isKinematic = true;
+        side.transform.position = new Vector3(49, 0, 0);
         var crateObj = Obj("MenuCrate");
+        crateObj.transform.position = new Vector3(50, 0, 0);
         crateObj.AddComponent<AudioSource>();
         var crate = Build<crate_explosion_menu>("MenuCrate", c =>
         {
@@ -187,6 +189,7 @@ public class BootNavigationTests : GameTest
         crateObj.SendMessage("OnMouseDown");
         Assert.True(gc.buttonLock);
         Assert.False(side.isKinematic);
+        Assert.True(side.velocity.x < 0); // blown away from the crate
         Assert.True(Engine.RunUntil(() => Scene == "Intro", 60));
         Assert.Equal((0, false), (gc.currentLevel, gc.buttonLock));
     }

@@ -56,9 +56,12 @@ public class KitchenTests : GameTest
         switch (script)
         {
             case "crate_explosion":
+                go.transform.position = new Vector3(100, 0, 0);
                 Rigidbody side = Body("Side", go);
+                side.transform.localPosition = new Vector3(-1, 0, 0);
                 Crate(go, 1, side);
-                return (trigger, () => !side.isKinematic && chaos());
+                // The side is blown away from the crate, here toward the world's origin.
+                return (trigger, () => !side.isKinematic && side.velocity.x < 0 && chaos());
             case "crate_explosion2":
                 go.AddComponent<BoxCollider>();
                 Rigidbody side2 = Body("Side", go);
@@ -293,6 +296,27 @@ public class KitchenTests : GameTest
         Assert.Equal("Rest", anim.currentState);
     }
 
+    [Theory]
+    [InlineData(typeof(Doors_DD), "DoorLeft", "Cabinet_DD_Opening", "Cabinet_DD_Closing")]
+    [InlineData(typeof(Doors_SD), "Door", "Cabinet_SD_Opening", "Cabinet_SD_Closing")]
+    public void TwoDoorsEachMoveFromTheirOwnState(Type script, string leaf, string open, string close)
+    {
+        GameControl gc = Boot();
+        gc.gameStatus = 1;
+        Animator Door(float y)
+        {
+            GameObject go = Obj("Cabinet");
+            Obj(leaf, parent: go).transform.localRotation = Quaternion.Euler(0, y, 0);
+            go.AddComponent(script);
+            return go.AddComponent<Animator>();
+        }
+        Animator shut = Door(0), ajar = Door(90);
+        Engine.Step();
+        shut.SendMessage("animateDoor"); // as their Invoke calls it
+        ajar.SendMessage("animateDoor");
+        Assert.Equal((open, close), (shut.currentState, ajar.currentState));
+    }
+
     [Fact]
     public void LauncherDoorOpensThrowsATargetAndCloses()
     {
@@ -307,6 +331,10 @@ public class KitchenTests : GameTest
         Animator anim = cab.AddComponent<Animator>();
         Obj("DoorLeft", parent: cab);
         var launcher = Build<Doors_DD_Launcher>(null, d => d.prefabObject = target, cab);
+        GameObject cab2 = Obj("LauncherCabinet2"); // a second launcher, its door shut
+        cab2.AddComponent<Animator>();
+        Obj("DoorLeft", parent: cab2);
+        Build<Doors_DD_Launcher>(null, d => d.prefabObject = target, cab2);
         Engine.Step();
         launcher.spawnTarget();
         Assert.Equal("Cabinet_DD_Opening", anim.currentState);

@@ -297,4 +297,69 @@ public class LaneTargetTests : GameTest
         Assert.True(Engine.RunUntil(() => !hitPup, 600));
         Assert.InRange(Time.time, 18f, 18.3f);
     }
+
+    [Fact]
+    public void EventRunnerHitInItsFlightFallsAndNeverTakesTheRoute()
+    {
+        Boot();
+        MissCounter("MoveToAlt8_Event1");
+        GameObject g = Body("Event1");
+        g.GetComponent<Rigidbody>().isKinematic = true;
+        Script(g, "MoveToAlt8_Event1", new { eventType = 1, Projectile = g.transform, ProjectileStart = g.transform, targetCoordinates = new Vector3(0, 0, -20), points = new[] { Find("WPA1"), Find("WPA2") }, soundhit = Clips[0], hitParticleFX1 = Fx(g), hitParticleFX2 = splat });
+        Engine.Run(30);
+        Send(g, C, tomato);
+        Vector3 at = g.transform.position;
+        Engine.Run(120); // past the 2.6 s flight's end
+        Assert.Equal((false, false, at), (g.GetComponent<Rigidbody>().isKinematic, g.GetComponent<NavMeshAgent>().enabled, g.transform.position));
+        Assert.True(Engine.RunUntil(() => !g, 300));
+        Assert.Equal(0, GameControl.control.availableTargets);
+    }
+
+    [Fact]
+    public void RunnerFallingOutOfTheRoomIsCountedOutOnce()
+    {
+        Boot();
+        MissCounter("MoveToAlt8");
+        var (runner, land) = Runner("MoveToAlt8");
+        Engine.Step();
+        land();
+        runner.transform.position = new Vector3(0, -20, 0);
+        Engine.Run(10);
+        Engine.Step(1f); // a slow frame
+        Assert.True(Engine.RunUntil(() => !runner, 60));
+        Assert.Equal(0, GameControl.control.availableTargets);
+    }
+
+    [Fact]
+    public void ComingSoonTomatoesEachWalkTheirOwnRoute_AndAHitStopsOnlyItsOwn()
+    {
+        Boot();
+        var (a, landA, hitA, _) = Target("ComingSoon_Tom");
+        var (b, landB, _, _) = Target("ComingSoon_Tom");
+        Engine.Step();
+        landA();
+        landB();
+        var agentB = b.GetComponent<NavMeshAgent>();
+        // Each point is reached before the next is taken.
+        Assert.True(Engine.RunUntil(() => agentB.destination == Find("WPA2").position, 600));
+        Assert.True(Vector3.Distance(b.transform.position, Find("WPA1").position) < 0.6f);
+        hitA();
+        Engine.Run(30);
+        Assert.Equal((false, true), (a.GetComponent<NavMeshAgent>().enabled, agentB.enabled));
+        Assert.DoesNotContain(Logs, l => l.Contains("active agent"));
+    }
+
+    [Fact]
+    public void PepperPupLvl06RunsItsRouteRoundAfterTheTablesFlip()
+    {
+        Boot();
+        var (g, land, flip, _) = Target("PepperPup_Lvl06");
+        g.GetComponent<PepperPup_Lvl06>().points = new[] { Find("WPA3"), Find("WPA4") };
+        Engine.Step();
+        land();
+        flip();
+        var agent = g.GetComponent<NavMeshAgent>();
+        Assert.True(Engine.RunUntil(() => agent.destination == Find("WPA4").position, 600));
+        Assert.True(Engine.RunUntil(() => agent.destination == Find("WPA3").position, 600));
+    }
 }

@@ -195,10 +195,21 @@ public class TargetTests : GameTest
         var t = Target(typeof(PomohLvl11), points: new[] { Point("Table", 0, 2) });
         Engine.Step();
         Land(t);
+        Engine.Run(30);
+        Assert.True(t.GetComponent<NavMeshAgent>().enabled); // still walking to the table
         Engine.Run(5 * 60);
         Assert.Equal(new Vector3(0.7f, 0.55f, -0.3f), t.transform.position);
         Assert.False(t.GetComponent<CapsuleCollider>().enabled);
         Assert.Equal("Excited", t.transform.Find("Tom2").GetComponent<Animator>().currentState);
+    }
+
+    [Fact]
+    public void MoveToAlt12HopsItsHeightAboveWhereItStands()
+    {
+        Scene();
+        var t = Target(typeof(MoveToAlt12)); // stands at y 1, hops 20
+        Engine.Run(61);
+        Assert.InRange(t.transform.position.y, 20.5f, 21f);
     }
 
     [Fact]

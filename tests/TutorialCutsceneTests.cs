@@ -107,6 +107,23 @@ public class TutorialCutsceneTests : GameTest
         Assert.Equal((1, 0, 2, 1), (gc.gameStatus, gc.availableTargets, gc.playerShots, gc.playerShotType[0]));
     }
 
+    // A tutorial scene off the level list, or a session list out of level order, saves its own entry.
+    [Theory]
+    [InlineData("PracticeKitchen", false)]
+    [InlineData("Tutorial", true)]
+    public void Tutorial_SavesTheEntryOfItsOwnScene(string scene, bool reversed)
+    {
+        GameControl gc = Boot();
+        gc.bgm = Enumerable.Range(0, 6).Select(_ => Clip()).ToArray();
+        if (reversed) gc.CurrentSessionData.Reverse();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+        Engine.Step();
+        Build<TutorialScript>("Tutorial", t => { t.textBox = Obj("Text").AddComponent<Text>(); t.objectlauncher = Obj("Launcher").transform; });
+        Engine.Step();
+        SaveData saved = SaveFile.Load().SaveDataList.Last(d => d.levelSceneName == scene);
+        Assert.True(saved.Unlocked);
+    }
+
     [Fact]
     public void Level02Intro_StartsTheLevelInIntro_ClickThrows_HitStartsPlay()
     {
@@ -207,6 +224,20 @@ public class TutorialCutsceneTests : GameTest
             ScreenManager.control.toIntro();
             Engine.Step();
         }
+    }
+
+    [Fact]
+    public void Cutscene_ReplayedWhenItsEntryEndsTheSave_AppendsTheNextLevel()
+    {
+        BootInto(0);
+        SaveFile save = SaveFile.Load();
+        save.SaveDataList.RemoveRange(1, save.SaveDataList.Count - 1); // as the first save of an empty file leaves it
+        save.Save();
+        Build<CutsceneControl>("Cutscene", c => c.lastPanel = 3);
+        Engine.Step();
+        var saved = SaveFile.Load().SaveDataList;
+        Assert.Equal(new[] { "Intro", "Tutorial" }, saved.Select(d => d.levelSceneName));
+        Assert.True(saved[1].Unlocked);
     }
 
     [Fact]
