@@ -312,11 +312,7 @@ public class MoveToAlt2 : MonoBehaviour {
     }
 
     public void startShake() {
-        var magnitude = shakeMagnitude;
-        var roughness = shakeRoughness;
-        var fadeInTime = shakeLength;
-        var fadeOutTime = shakeLength;
-        EZCameraShake.CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeInTime, fadeOutTime);
+        EZCameraShake.CameraShaker.Instance.ShakeOnce(shakeMagnitude, shakeRoughness, shakeLength, shakeLength);
     }
 
     IEnumerator PomohDisappear(float totalTime) {

@@ -179,11 +179,7 @@ public class MoveToAlt6 : MonoBehaviour
     public void startShake()
     {
         Debug.Log("Shake");
-        float dur = shakeMagnitude;
-        float mag = shakeRoughness;
-        float rough = shakeLength;
-        float fadeInTime = shakeLength;
-        CameraShaker.Instance.ShakeOnce(dur, mag, rough, fadeInTime);
+        CameraShaker.Instance.ShakeOnce(shakeMagnitude, shakeRoughness, shakeLength, shakeLength);
     }
 
     IEnumerator PomohDisappear(float totalTime)
