@@ -234,7 +234,7 @@ public class MoveToAlt2 : MonoBehaviour {
             myanimation.Play("Excited");
             this.am_i_hit = true;
             GameControl.control.playerHits++;
-            GameControl.control.playerHitType[0]++;
+            GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato]++;
 
             GameControl.control.increaseScore("tomato_normal", true);
 

@@ -131,7 +131,7 @@ public class MoveToAlt3 : MonoBehaviour {
             pomohAnim.Play("Excited");
             this.am_i_hit = true;
             GameControl.control.playerHits += 1;
-            GameControl.control.playerHitType[0] += 1;
+            GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato] += 1;
 
             GameControl.control.increaseScore("tomato_normal", true);
 

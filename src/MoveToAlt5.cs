@@ -130,7 +130,7 @@ public class MoveToAlt5 : MonoBehaviour
             pomohAnim.Play("Excited");
             am_i_hit = true;
 			GameControl.control.playerHits++;
-			GameControl.control.playerHitType[0]++;
+			GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato]++;
 			GameControl.control.increaseScore("tomato_normal", true);
 
             ContactPoint contact = collision.contacts[0];

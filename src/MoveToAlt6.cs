@@ -143,7 +143,7 @@ public class MoveToAlt6 : MonoBehaviour
                 myanimation.Play("Excited");
                 am_i_hit = true;
 				GameControl.control.playerHits++;
-				GameControl.control.playerHitType[0]++;
+				GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato]++;
 				GameControl.control.increaseScore("tomato_normal", true);
 
                 ContactPoint contact = collision.contacts[0];
