@@ -192,10 +192,10 @@ public class MoveToAlt6 : MonoBehaviour
 
         while (Time.time < startTime + totalTime)
         {
-            float x = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
-            float y = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
-            transform.localScale = new Vector3(x, x, x);
-            hitParticleFX1.transform.localScale = new Vector3(y, y, y);
+            float lerp = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
+            float lerp2 = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
+            transform.localScale = new Vector3(lerp, lerp, lerp);
+            hitParticleFX1.transform.localScale = new Vector3(lerp2, lerp2, lerp2);
 
             yield return null;
         }
