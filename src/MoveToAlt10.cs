@@ -112,7 +112,7 @@ public class MoveToAlt10 : MonoBehaviour
         float distance = 10000f;
         int pointID = 0;
 
-        bool foundPoint = false;
+        bool withinRange = false;
 
         for (int i = 0; i < points.Length; i++)
         {
@@ -121,13 +121,13 @@ public class MoveToAlt10 : MonoBehaviour
 
             if (heightDist > -5f && heightDist < 2f)
             {
-                foundPoint = true;
+                withinRange = true;
             }
             else
             {
-                foundPoint = false;
+                withinRange = false;
             }
-            if (dist < distance && foundPoint == true)
+            if (dist < distance && withinRange == true)
             {
                 distance = dist;
                 pointID = i;
