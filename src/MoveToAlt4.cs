@@ -540,11 +540,7 @@ public class MoveToAlt4 : MonoBehaviour
     /// </summary>
     public void startShake()
     {
-        float dur = shakeMagnitude;
-        float mag = shakeRoughness;
-        float rough = shakeLength;
-        float fadeInTime = shakeLength;
-        CameraShaker.Instance.ShakeOnce(dur, mag, rough, fadeInTime);
+        CameraShaker.Instance.ShakeOnce(shakeMagnitude, shakeRoughness, shakeLength, shakeLength);
     }
     /// <summary>
     /// runonce is set at once so Update's hit branch and endGameAct skip this character while it

@@ -438,11 +438,7 @@ public class MoveToAlt7 : MonoBehaviour {
 	/// </summary>
 	public void startShake() {
 
-		float _intensity = shakeMagnitude;
-		float _decay = shakeRoughness;
-		float _timeDurMain = shakeLength;
-		float _timeDurRotate = shakeLength;
-		EZCameraShake.CameraShaker.Instance.ShakeOnce(_intensity, _decay, _timeDurMain, _timeDurRotate);
+		EZCameraShake.CameraShaker.Instance.ShakeOnce(shakeMagnitude, shakeRoughness, shakeLength, shakeLength);
 	}
 
 

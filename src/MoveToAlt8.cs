@@ -583,11 +583,7 @@ public class MoveToAlt8 : MonoBehaviour {
 	public void startShake() {
 
 		// shakeLength is passed as both the fade-in and the fade-out time.
-		float _intensity = shakeMagnitude;
-		float _decay = shakeRoughness;
-		float _timeDurMain = shakeLength;
-		float _timeDurRotate = shakeLength;
-		EZCameraShake.CameraShaker.Instance.ShakeOnce(_intensity, _decay, _timeDurMain, _timeDurRotate);
+		EZCameraShake.CameraShaker.Instance.ShakeOnce(shakeMagnitude, shakeRoughness, shakeLength, shakeLength);
 	}
 
 

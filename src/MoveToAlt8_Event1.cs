@@ -453,14 +453,8 @@ public class MoveToAlt8_Event1 : MonoBehaviour
 	public void startShake()
 	{
 
-		float shakeMagnitudeVar = shakeMagnitude;
-		float shakeRoughnessVar = shakeRoughness;
-
-        float fadeInTimeVar = shakeLength;
-        float fadeOutTimeVar = shakeLength;
-
         // The same shakeLength is used for both fade-in and fade-out.
-        EZCameraShake.CameraShaker.Instance.ShakeOnce(shakeMagnitudeVar, shakeRoughnessVar, fadeInTimeVar, fadeOutTimeVar);
+        EZCameraShake.CameraShaker.Instance.ShakeOnce(shakeMagnitude, shakeRoughness, shakeLength, shakeLength);
 
 
     }

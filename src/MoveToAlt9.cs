@@ -439,13 +439,7 @@ public class MoveToAlt9 : MonoBehaviour
 	public void startShake()
 	{
 
-		float shakeMagnitudeVar = shakeMagnitude;
-		float shakeRoughnessVar = shakeRoughness;
-
-		float fadeInTimeVar = shakeLength;
-		float fadeOutTimeVar = shakeLength;
-
-		EZCameraShake.CameraShaker.Instance.ShakeOnce(shakeMagnitudeVar, shakeRoughnessVar, fadeInTimeVar, fadeOutTimeVar);
+		EZCameraShake.CameraShaker.Instance.ShakeOnce(shakeMagnitude, shakeRoughness, shakeLength, shakeLength);
 
 
 	}
