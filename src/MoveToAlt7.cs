@@ -353,7 +353,7 @@ public class MoveToAlt7 : MonoBehaviour {
 				ContactPoint contact = collision.contacts[0];
 				Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
 				Vector3 pos = contact.point;
-				GameObject fx2 = (GameObject) Instantiate(hitParticleFX2, pos, rot);
+				GameObject fx2 = Instantiate(hitParticleFX2, pos, rot);
 				Destroy(fx2, 1.5f);
 
 				// PomohDisappear shrinks this effect along with the target.

@@ -413,7 +413,7 @@ public class MoveToAlt8 : MonoBehaviour {
 				ContactPoint contact = collision.contacts[0];
 				Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
 				Vector3 pos = contact.point;
-				GameObject fx2 = (GameObject) Instantiate(hitParticleFX2, pos, rot);
+				GameObject fx2 = Instantiate(hitParticleFX2, pos, rot);
 				Destroy(fx2, 1.5f);
 
 				hitParticleFX1.SetActive (true);
