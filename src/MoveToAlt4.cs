@@ -400,7 +400,7 @@ public class MoveToAlt4 : MonoBehaviour
                 myanimation.Play("Excited");
                 am_i_hit = true;
 				GameControl.control.playerHits++;
-				GameControl.control.playerHitType[0]++;
+				GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato]++;
 				GameControl.control.increaseScore("tomato_normal", true);
 				
 				// playerHits counts across the whole game, so the effect appears on every

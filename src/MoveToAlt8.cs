@@ -392,7 +392,7 @@ public class MoveToAlt8 : MonoBehaviour {
 				am_i_hit = true;
 
 				GameControl.control.playerHits++;
-				GameControl.control.playerHitType[0]++;
+				GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato]++;
 				GameControl.control.increaseScore("tomato_normal", true);
 
 				// Show Hit Counter

@@ -352,7 +352,7 @@ public class MoveToAlt9 : MonoBehaviour
             //DROP4.4 : Take shots, missed and player health and combo 
 
             GameControl.control.playerHits = GameControl.control.playerHits + 1;
-            GameControl.control.playerHitType[0] = GameControl.control.playerHitType[0] + 1;
+            GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato] = GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato] + 1;
 
             GameControl.control.increaseScore("tomato_normal", true);
 
