@@ -522,12 +522,12 @@ public class MoveToAlt4 : MonoBehaviour
         objCollider.enabled = false;
         // Upper bound of the random upward force. Example: stage 3 gives 600 + 300 = 900; the cap
         // of 1500 is reached at stage 9.
-        float zForce = 600f + 1000 * Level04Control.control.currentStageLevel * 0.1f;
-        if (zForce > 1500)
+        float maxUpForce = 600f + 1000 * Level04Control.control.currentStageLevel * 0.1f;
+        if (maxUpForce > 1500)
         {
-            zForce = 1500;
+            maxUpForce = 1500;
         }
-        Vector3 forceDir = new Vector3(goalVec + UnityEngine.Random.Range(-50, 50), UnityEngine.Random.Range(400, zForce), Random.Range(-300, -400));
+        Vector3 forceDir = new Vector3(goalVec + UnityEngine.Random.Range(-50, 50), UnityEngine.Random.Range(400, maxUpForce), Random.Range(-300, -400));
         // Faces the lane's goal direction before the push.
         transform.rotation = Quaternion.Euler(0, goalRot, 0);
         rb.AddForce(forceDir);

@@ -556,15 +556,15 @@ public class MoveToAlt8 : MonoBehaviour {
 		objCollider.enabled = false;
 
 		// Kick hard to nowhere and ground
-		float extraExtraSpeed = 600 + 1000 * Level08Control.control.currentStageLevel * 0.1f;
-		if (extraExtraSpeed > 1500) {
-			extraExtraSpeed = 1500;
+		float maxUpForce = 600 + 1000 * Level08Control.control.currentStageLevel * 0.1f;
+		if (maxUpForce > 1500) {
+			maxUpForce = 1500;
 		}
 
 		// The int overload adds -50 to 49 sideways around goalVec.
 		Vector3 vec = new Vector3 (
 			goalVec + Random.Range (-50, 50),
-			Random.Range (400f, extraExtraSpeed),
+			Random.Range (400f, maxUpForce),
 			Random.Range (-100, -300));
 
 		// Alter Direction
