@@ -91,8 +91,8 @@ public class MoveToAlt8 : MonoBehaviour {
 			// if is closer than any other target color
 			// and if is within the normal floor range
 			float thisDist = Vector3.Distance(transform.position, points[i].position);
-			float ypos = points[i].position.y - transform.position.y;
-			if (ypos > -7f && ypos < 2f) {
+			float diffHeight = points[i].position.y - transform.position.y;
+			if (diffHeight > -7f && diffHeight < 2f) {
 				useWayPoint = true;
 			} else {
 				useWayPoint = false;
