@@ -368,13 +368,13 @@ public class MoveToAlt8_Event1 : MonoBehaviour
         // square-rooted below. Example: R 20, θ 60°, g 10 gives v² ≈ 230.9, v ≈ 15.2, Vx ≈ 7.6, Vy
         // ≈ 13.2 and flight ≈ 2.63 s. launchAngle must lie strictly between 0 and 90, because
         // sin(2θ) is 0 at both ends.
-        float projectile_Velocity = target_Distance / (Mathf.Sin(2 * launchAngle * Mathf.Deg2Rad) / artificalGravity);
+        float velocitySquared = target_Distance / (Mathf.Sin(2 * launchAngle * Mathf.Deg2Rad) / artificalGravity);
 
 
         //Determine Horizontal and Vertical Velocity Component
 
-        float Vx = Mathf.Sqrt(projectile_Velocity) * Mathf.Cos(launchAngle * Mathf.Deg2Rad);
-        float Vy = Mathf.Sqrt(projectile_Velocity) * Mathf.Sin(launchAngle * Mathf.Deg2Rad);
+        float Vx = Mathf.Sqrt(velocitySquared) * Mathf.Cos(launchAngle * Mathf.Deg2Rad);
+        float Vy = Mathf.Sqrt(velocitySquared) * Mathf.Sin(launchAngle * Mathf.Deg2Rad);
 
         //Calculate total Flights Duration
 
