@@ -581,23 +581,23 @@ public class MoveToAlt4 : MonoBehaviour
     IEnumerator PomohDisappear(float totalTime)
     {
         startScale = transform.localScale;
-        float endVar = startScale.x / 10;
-        float endVar2 = hitParticleFX1.transform.localScale.x / 10;
+        float endScale = startScale.x / 10;
+        float fxEndScale = hitParticleFX1.transform.localScale.x / 10;
         float startTime = Time.time;
 
         while (Time.time < startTime + totalTime)
         {
-            float x = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
             // The effect lerps from its current scale each frame, so it eases toward a tenth
             // instead of shrinking linearly.
-            float y = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
-            transform.localScale = new Vector3(x, x, x);
-            hitParticleFX1.transform.localScale = new Vector3(y, y, y);
+            float fxScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
+            transform.localScale = new Vector3(scale, scale, scale);
+            hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale, fxScale);
 
             yield return null;
         }
         // The loop stops just short of t = 1, so the final size is set exactly here.
-        transform.localScale = new Vector3(endVar, endVar, endVar);
+        transform.localScale = new Vector3(endScale, endScale, endScale);
         GameControl.control.availableTargets--;
         Destroy(gameObject);
     }

@@ -484,22 +484,22 @@ public class MoveToAlt7 : MonoBehaviour {
 		// Shrinks to a tenth over totalTime, using x for all three axes: a scale of 4 becomes 0.4
 		// over 0.6 seconds.
 		startScale = transform.localScale;
-		float endVar = (startScale.x / 10f);
+		float endScale = (startScale.x / 10f);
 
-		float endVar2 = (hitParticleFX1.transform.localScale.x / 10f);
+		float fxEndScale = (hitParticleFX1.transform.localScale.x / 10f);
 
 		float startTime = Time.time;
 		while (Time.time < startTime + totalTime) {
-			float t = Mathf.Lerp (startScale.x, endVar, (Time.time - startTime) / totalTime);
+			float scale = Mathf.Lerp (startScale.x, endScale, (Time.time - startTime) / totalTime);
 			// The start value is re-read each frame, so the effect eases toward its end size
 			// instead of moving linearly.
-			float t2 = Mathf.Lerp (hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
-			transform.localScale = new Vector3 (t, t, t);
-			hitParticleFX1.transform.localScale = new Vector3 (t2, t2, t2);
+			float fxScale = Mathf.Lerp (hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
+			transform.localScale = new Vector3 (scale, scale, scale);
+			hitParticleFX1.transform.localScale = new Vector3 (fxScale, fxScale, fxScale);
 			yield return null;
 		}
 		// The loop ends before the fraction reaches 1, so the final size is set here.
-		transform.localScale = new Vector3 (endVar, endVar, endVar);	// covert into SLAM effect
+		transform.localScale = new Vector3 (endScale, endScale, endScale);	// covert into SLAM effect
 		GameControl.control.availableTargets--;
 		Destroy (gameObject);
 	}

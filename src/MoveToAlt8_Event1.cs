@@ -327,25 +327,25 @@ public class MoveToAlt8_Event1 : MonoBehaviour
     {
         startScale = transform.localScale;
 
-        float endVar = startScale.x / 10;
-        float endVar2 = hitParticleFX1.transform.localScale.x / 10;
+        float endScale = startScale.x / 10;
+        float fxEndScale = hitParticleFX1.transform.localScale.x / 10;
         float startTime = Time.time;
 
         while (Time.time < startTime + totalTime)
         {
-            float thisLerpV = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
             // The particle lerp starts from its current scale each frame, so it eases toward the
             // end value, while the enemy lerps linearly from the fixed startScale.
-            float thisLerpV2 = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
+            float fxScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
 
-            transform.localScale = new Vector3(thisLerpV, thisLerpV, thisLerpV);
-            hitParticleFX1.transform.localScale = new Vector3(thisLerpV2, thisLerpV2, thisLerpV2);
+            transform.localScale = new Vector3(scale, scale, scale);
+            hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale, fxScale);
 
             yield return null;
         }
 
         // The loop can end short of the end value, so the final scale is set explicitly.
-        transform.localScale = new Vector3(endVar, endVar, endVar);
+        transform.localScale = new Vector3(endScale, endScale, endScale);
         GameControl.control.availableTargets = GameControl.control.availableTargets - 1;
 
         Destroy(this.gameObject);
