@@ -237,8 +237,7 @@ public class MoveToAlt4 : MonoBehaviour
                         if (transform.localScale.y > (startScale.y * targetScale) * 0.95)
                         {
                             startGrowth = false;
-                            Vector3 tempScale = new Vector3(startScale.x * targetScale, startScale.y * targetScale, startScale.z * targetScale);
-                            transform.localScale = tempScale;
+                            transform.localScale = new Vector3(startScale.x * targetScale, startScale.y * targetScale, startScale.z * targetScale);
                         }
                     }
                 }

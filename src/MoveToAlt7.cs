@@ -214,8 +214,7 @@ public class MoveToAlt7 : MonoBehaviour {
 						// targetScale 4 this happens above 3.8.
 						if (transform.localScale.y > startScale.y*targetScale*.95) {
 							startGrowth = false;
-							Vector3 targetGrowth = new Vector3(startScale.x*targetScale, startScale.y*targetScale, startScale.z*targetScale);
-							transform.localScale = targetGrowth;
+							transform.localScale = new Vector3(startScale.x*targetScale, startScale.y*targetScale, startScale.z*targetScale);
 						}
 					}
 

@@ -217,8 +217,7 @@ public class MoveToAlt8 : MonoBehaviour {
 						// of 1 and a target of 4.
 						if (transform.localScale.y > startScale.y*targetScale*.95) {
 							startGrowth = false;
-							Vector3 targetGrowth = new Vector3(startScale.x*targetScale, startScale.y*targetScale, startScale.z*targetScale);
-							transform.localScale = targetGrowth;
+							transform.localScale = new Vector3(startScale.x*targetScale, startScale.y*targetScale, startScale.z*targetScale);
 						}
 					}
 

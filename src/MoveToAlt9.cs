@@ -162,8 +162,7 @@ public class MoveToAlt9 : MonoBehaviour
                     {
                         startGrowth = false;
 
-                        Vector3 thissScale = new Vector3(startScale.x * targetScale, startScale.y * targetScale, startScale.z * targetScale);
-                        transform.localScale = thissScale;
+                        transform.localScale = new Vector3(startScale.x * targetScale, startScale.y * targetScale, startScale.z * targetScale);
 
                     }
                 }
