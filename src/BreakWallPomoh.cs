@@ -83,7 +83,7 @@ void Start () {
             // Points the effect's up axis along the surface normal.
             Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
             Vector3 pos = contact.point;
-            GameObject bs = Instantiate(hitParticleFX2, pos, rot) as GameObject;
+            GameObject bs = Instantiate(hitParticleFX2, pos, rot);
             Destroy(bs, 1.5f);
             hitParticleFX1.SetActive(true);
             aSource.pitch = 0.9f;

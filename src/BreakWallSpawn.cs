@@ -28,7 +28,7 @@ public Transform[] wayPoints;
         count = count - 1;
         Vector3 thisPosition = this.transform.position + new Vector3(0,1f,0);
 
-        GameObject currentModel = Instantiate(prefabObject, thisPosition, Quaternion.identity) as GameObject;
+        GameObject currentModel = Instantiate(prefabObject, thisPosition, Quaternion.identity);
         currentModel.transform.rotation = Quaternion.Euler(0, 180, 0);
         // The prefab must carry a TomBaseScript, or this throws.
         currentModel.GetComponent<TomBaseScript>().wayPoints = wayPoints;

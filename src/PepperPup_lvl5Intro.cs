@@ -331,7 +331,7 @@ public class PepperPup_lvl5Intro : MonoBehaviour
         }
 
         //Make new game object
-        GameObject latestObject = Instantiate(objectShots[shotType], startPosition, Quaternion.identity) as GameObject;
+        GameObject latestObject = Instantiate(objectShots[shotType], startPosition, Quaternion.identity);
         // Parented to the pup, so destroying the pup also destroys a shot still in flight.
         latestObject.transform.parent = this.transform;
         //Rotate appropriately so the shot always comes forward

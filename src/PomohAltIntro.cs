@@ -99,7 +99,7 @@ public class PomohAltIntro : MonoBehaviour
 			Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
 			Vector3 pos = contact.point;
 
-			GameObject hitParticleFX2b = Instantiate(hitParticleFX2, pos, rot) as GameObject;
+			GameObject hitParticleFX2b = Instantiate(hitParticleFX2, pos, rot);
 			Destroy(hitParticleFX2b, lifeAfterHit);
 			// This waits lifeAfterHit minus 0.5 s, then shrinks over 0.5 s, so it ends when the
 			// hit particle is destroyed. For example, 1.5 waits 1 s. lifeAfterHit must be at least
@@ -181,7 +181,7 @@ public class PomohAltIntro : MonoBehaviour
 			posForce = (hit.point - startPosition).normalized;
 		}
 
-		GameObject currentShot = Instantiate(objectShots[currentShotModel], startPosition, Quaternion.identity) as GameObject;
+		GameObject currentShot = Instantiate(objectShots[currentShotModel], startPosition, Quaternion.identity);
 
 		currentShot.transform.parent = transform;
 

@@ -178,7 +178,7 @@ public class PomohLvl11 : MonoBehaviour
             Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
             Vector3 pos = contact.point;
 
-            GameObject hitParticleFX2b = Instantiate(hitParticleFX2, pos, rot) as GameObject;
+            GameObject hitParticleFX2b = Instantiate(hitParticleFX2, pos, rot);
             Destroy(hitParticleFX2b, 1.5f);
 
             hitParticleFX1.SetActive(true);

@@ -31,7 +31,7 @@ public class PomohSwing_Lamp : MonoBehaviour
 				Quaternion rot = Quaternion.Euler(0, 180, 0);
 				Vector3 pos = this.transform.position;
 
-				GameObject ChaosPointFXb = Instantiate(ChaosPointFX, pos, rot) as GameObject;
+				GameObject ChaosPointFXb = Instantiate(ChaosPointFX, pos, rot);
 				// The scale multiplies the prefab's own scale, so 2 doubles it.
 				ChaosPointFXb.transform.localScale = ChaosPointFXb.transform.localScale * ChaosPointScale;
 				

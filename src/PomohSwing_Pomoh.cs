@@ -33,7 +33,7 @@ public class PomohSwing_Pomoh : MonoBehaviour
 				Quaternion rot = Quaternion.Euler(0, 180, 0);
 				Vector3 pos = this.transform.position;
 
-				GameObject hitParticleFX2b = Instantiate(hitParticleFX2, pos, rot) as GameObject;
+				GameObject hitParticleFX2b = Instantiate(hitParticleFX2, pos, rot);
 				hitParticleFX2b.transform.localScale = hitParticleFX2b.transform.localScale * ChaosPointScale;
 				
 				Destroy(hitParticleFX2b, 1.5f);
