@@ -361,11 +361,7 @@ public class PepperPup_lvl5Intro : MonoBehaviour
     {
 
         // shakeLength serves as both the fade-in and the fade-out time.
-        float shakeMag = shakeMagnitude;
-        float shakeRough = shakeRoughness;
-        float shakeRun = shakeLength;
-        float shakeFade = shakeLength;
-        CameraShaker.Instance.ShakeOnce(shakeMag, shakeRough, shakeRun, shakeFade);
+        CameraShaker.Instance.ShakeOnce(shakeMagnitude, shakeRoughness, shakeLength, shakeLength);
     }
 
     IEnumerator destroyme(float time)

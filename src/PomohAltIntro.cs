@@ -158,8 +158,7 @@ public class PomohAltIntro : MonoBehaviour
 
 	public void startShake()
 	{
-		float shakeMagnitude = this.shakeMagnitude, shakeRoughness = this.shakeRoughness, fadeInTime = this.shakeLength, fadeOutTime = this.shakeLength;
-		EZCameraShake.CameraShaker.Instance.ShakeOnce(shakeMagnitude, shakeRoughness, fadeInTime, fadeOutTime);
+		EZCameraShake.CameraShaker.Instance.ShakeOnce(shakeMagnitude, shakeRoughness, shakeLength, shakeLength);
 	}
 
 	public void launchRegularShot()
