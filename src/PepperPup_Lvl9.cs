@@ -587,13 +587,10 @@ public class PepperPup_Lvl9 : MonoBehaviour
             LaunchForceMultiplier = 1500;
         }
 
-        float randVecX = 0f;
-        float randRotVy = 180f;
-
         // The int overload gives an x offset of -50..49. The y range uses the float overload
         // because its max is a float.
-        Vector3 LaunchForce = new Vector3(randVecX + Random.Range(-50, 50), Random.Range(400, LaunchForceMultiplier), Random.Range(-100, -300));
-        transform.rotation = Quaternion.Euler(0, randRotVy, 0);
+        Vector3 LaunchForce = new Vector3(Random.Range(-50, 50), Random.Range(400, LaunchForceMultiplier), Random.Range(-100, -300));
+        transform.rotation = Quaternion.Euler(0, 180f, 0);
 
         rb.AddForce(LaunchForce);
 

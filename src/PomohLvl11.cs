@@ -108,8 +108,7 @@ public class PomohLvl11 : MonoBehaviour
                     if (this.transform.localScale.y > startScale.y * targetScale * 0.95)
                     {
                         startGrowth = false;
-                        Vector3 a1 = new Vector3(startScale.x * targetScale, startScale.y * targetScale, startScale.z * targetScale);
-                        this.transform.localScale = a1;
+                        this.transform.localScale = new Vector3(startScale.x * targetScale, startScale.y * targetScale, startScale.z * targetScale);
                     }
                 }
             }
