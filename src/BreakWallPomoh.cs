@@ -83,8 +83,8 @@ void Start () {
             // Points the effect's up axis along the surface normal.
             Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
             Vector3 pos = contact.point;
-            GameObject bs = Instantiate(hitParticleFX2, pos, rot);
-            Destroy(bs, 1.5f);
+            GameObject hitParticleFX2b = Instantiate(hitParticleFX2, pos, rot);
+            Destroy(hitParticleFX2b, 1.5f);
             hitParticleFX1.SetActive(true);
             aSource.pitch = 0.9f;
             aSource.PlayOneShot(soundFx2);
