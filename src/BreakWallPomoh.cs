@@ -77,7 +77,7 @@ void Start () {
         {
             am_i_hit = true;
             GameControl.control.playerHits = GameControl.control.playerHits + 1;
-            GameControl.control.playerHitType[0] = GameControl.control.playerHitType[0] + 1;
+            GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato] = GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato] + 1;
             GameControl.control.increaseScore("tomato_normal", true);
             ContactPoint contact = collision.contacts[0];
             // Points the effect's up axis along the surface normal.

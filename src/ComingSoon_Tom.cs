@@ -82,7 +82,7 @@ public class ComingSoon_Tom : MonoBehaviour {
 				tomHit = true;
 				pe3.SetActive(true);
 				GameControl.control.playerHits++;
-				GameControl.control.playerHitType[0]++;
+				GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato]++;
 				GameControl.control.increaseScore("tomato_normal",true);
 				aSource.PlayOneShot(tomHitFx);
 				// Agent and controller are disabled so the rigidbody alone takes the 2000 z-force.

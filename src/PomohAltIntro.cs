@@ -76,7 +76,7 @@ public class PomohAltIntro : MonoBehaviour
 			imHit = true;
 
 			GameControl.control.playerHits++;
-			GameControl.control.playerHitType[0]++;
+			GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato]++;
 			GameControl.control.increaseScore("tomato_normal", true);
 			Level02Control.control.targetHit++;
 

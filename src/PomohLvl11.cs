@@ -170,7 +170,7 @@ public class PomohLvl11 : MonoBehaviour
             am_i_hit = true;
 
             GameControl.control.playerHits++;
-            GameControl.control.playerHitType[0]++;
+            GameControl.control.playerHitType[(int)GameControl.GameControlkHitType.NormalTomato]++;
             GameControl.control.increaseScore("tomato_normal", true);
 
             ContactPoint contact = collision.contacts[0];
