@@ -97,16 +97,16 @@ public class TutorialScript : MonoBehaviour
 
         //Save after update
         int currentSceneIndex = GameControl.control.CurrentSessionData.FindIndex(d => d.levelSceneName == currentLevelScene);
-        int currentSceneIndex2 = 0;
+        int saveSceneIndex = 0;
         // The session entry and the save file's entry are both matched by scene name, and the
         // save's entry is replaced or appended.
         SaveFile SaveFileTemp = SaveFile.Load();
         if (SaveFileTemp.SaveDataList.Count > 0)
         {
-            currentSceneIndex2 = SaveFileTemp.getSceneIndex(currentLevelScene);
-            if (currentSceneIndex2 >= 0) 
+            saveSceneIndex = SaveFileTemp.getSceneIndex(currentLevelScene);
+            if (saveSceneIndex >= 0) 
             {
-                SaveFileTemp.SaveDataList[currentSceneIndex2] = GameControl.control.CurrentSessionData[currentSceneIndex];
+                SaveFileTemp.SaveDataList[saveSceneIndex] = GameControl.control.CurrentSessionData[currentSceneIndex];
             }
             else
             {
@@ -606,7 +606,7 @@ public class TutorialScript : MonoBehaviour
         forceDirection = (tapPosition - startPosition).normalized;
 
         //Spawn the Object Shot
-        GameObject myObj = Instantiate(objectShots[indexFirst], startPosition, Quaternion.identity) as GameObject;
+        GameObject myObj = Instantiate(objectShots[indexFirst], startPosition, Quaternion.identity);
         myObj.transform.parent = this.transform;
 
         //Rotation
