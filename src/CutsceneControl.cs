@@ -11,23 +11,23 @@ public class CutsceneControl : MonoBehaviour {
 	void Start () {
 		GameControl.control.bgmSource.Stop();
 
-		string sceneNum = string.Empty;
+		string sceneName = string.Empty;
 
 		// When currentLevel is already set, the scene name is read from levelList rather than from
 		// the active scene.
 		if (GameControl.control.currentLevel<0) {
-			sceneNum = SceneManager.GetActiveScene().name;
+			sceneName = SceneManager.GetActiveScene().name;
 			for (int i = 0; i < ScreenManager.control.levelList.Count; i++) {
 
-				if (ScreenManager.control.levelList[i].levelSceneName == sceneNum) {
+				if (ScreenManager.control.levelList[i].levelSceneName == sceneName) {
 					GameControl.control.currentLevel = i;
-					GameControl.control.currentLevelName = sceneNum;
+					GameControl.control.currentLevelName = sceneName;
 					break;
 				}
 			}
 		}
 		else {
-			sceneNum = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+			sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 		}
 
 		// Unlocks the current and next level, so CurrentSessionData needs an entry at currentLevel
@@ -38,17 +38,17 @@ public class CutsceneControl : MonoBehaviour {
 		//Save Data
 		var Index = GameControl.control.currentLevel;
 
-		int sceneVal = 0;
+		int saveSceneIndex = 0;
 		SaveFile saveFile = SaveFile.Load(false);
 		// A known scene overwrites its saved entry and the one after it, appending that one when the
 		// scene's entry ends the list. An unknown scene appends both. An empty save gets only the
 		// current level.
 		if (saveFile.SaveDataList.Count > 0) {
-			sceneVal = saveFile.getSceneIndex(sceneNum);
-			if (sceneVal >= 0) {
-				saveFile.SaveDataList[sceneVal] = GameControl.control.CurrentSessionData[Index];
-				if (sceneVal + 1 < saveFile.SaveDataList.Count) {
-					saveFile.SaveDataList[sceneVal + 1] = GameControl.control.CurrentSessionData[Index + 1];
+			saveSceneIndex = saveFile.getSceneIndex(sceneName);
+			if (saveSceneIndex >= 0) {
+				saveFile.SaveDataList[saveSceneIndex] = GameControl.control.CurrentSessionData[Index];
+				if (saveSceneIndex + 1 < saveFile.SaveDataList.Count) {
+					saveFile.SaveDataList[saveSceneIndex + 1] = GameControl.control.CurrentSessionData[Index + 1];
 				}
 				else {
 					saveFile.SaveDataList.Add(GameControl.control.CurrentSessionData[Index + 1]);
@@ -64,7 +64,7 @@ public class CutsceneControl : MonoBehaviour {
 		}
 
 		saveFile.Save();
-		Debug.Log("SceneLoaded: " + sceneNum);
+		Debug.Log("SceneLoaded: " + sceneName);
 	}
 
 	void Update() {
