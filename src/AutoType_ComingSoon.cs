@@ -6,7 +6,7 @@ using UnityEngine;using System.Collections;using System.Collections.Generic;usin
         for (int i=0; i<(GameControl.control.CurrentSessionData.Count-1); i++)
         {if (GameControl.control.CurrentSessionData[i].levelType == 0) { validStarCount++; }
             starCount = starCount + GameControl.control.CurrentSessionData[i].Rating;
-            koCount = koCount + ((int)GameControl.control.CurrentSessionData[i].HitsKO);
+            koCount = koCount + GameControl.control.CurrentSessionData[i].HitsKO;
             throwCount = throwCount + (GameControl.control.CurrentSessionData[i].Attacks00 + GameControl.control.CurrentSessionData[i].Attacks01 + GameControl.control.CurrentSessionData[i].Attacks02);
             chaosCount = chaosCount + GameControl.control.CurrentSessionData[i].ChaosScore;        }
         // Damage is ChaosScore times 1.34, shown with group separators and no decimals: 1000
