@@ -46,15 +46,12 @@ public class EventFile{
 		if (OnlineClass.control.useOfflineData) {
 			using (var stream = new StringReader (OnlineClass.control.offlineEventData.text)) {
 				Debug.Log ("Loading Local Event File");
-				var tempdata = serializer.Deserialize (stream) as EventFile;
-
-				return tempdata;
+				return serializer.Deserialize (stream) as EventFile;
 			}
 		} else {
 			using (var stream = new FileStream(fileName, FileMode.Open)){
 				Debug.Log ("Loading Event File:" + fileName);
-				var tempdata = serializer.Deserialize(stream) as EventFile;
-				return tempdata;
+				return serializer.Deserialize(stream) as EventFile;
 			}
 		}
 	}

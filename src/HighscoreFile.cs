@@ -83,8 +83,7 @@ public class HighscoreFile{
 		// The stream is disposed on return, so the file is not held open after loading.
 		using (var stream = new FileStream(fileName, FileMode.Open)){
 			Debug.Log ("Loading Highscores:" + fileName);
-			var tempdata = serializer.Deserialize(stream) as HighscoreFile;
-			return tempdata;
+			return serializer.Deserialize(stream) as HighscoreFile;
 		}
 	}
 }
