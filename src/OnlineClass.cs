@@ -401,9 +401,9 @@ public class OnlineClass : MonoBehaviour
         }
         else
         {
-            int re = (int)r;
-            float _float = r - re;
-            return dataArray[re - 1] + ((_float) * (dataArray[re] - dataArray[re - 1]));
+            int rank = (int)r;
+            float fraction = r - rank;
+            return dataArray[rank - 1] + (fraction * (dataArray[rank] - dataArray[rank - 1]));
         }
     }
 }
