@@ -23,7 +23,7 @@ public class BasicJointBreak : MonoBehaviour {
         {
             Quaternion newRotation = Quaternion.Euler(0, 180, 0);
             Vector3 centerPosition = transform.position;
-            GameObject bs = Instantiate(ChaosPointFX, centerPosition, newRotation) as GameObject;
+            GameObject bs = Instantiate(ChaosPointFX, centerPosition, newRotation);
             bs.transform.localScale = bs.transform.localScale * ChaosPointScale;
             Destroy(bs, 1.5f);
         }

@@ -72,7 +72,7 @@ public class MyLauncher : MonoBehaviour
         if (shotType == shotSelect.shotArch)
         {
             targetCoordinates = tapPosition;
-            GameObject bowl = Instantiate(objectShots[weapon - 1], startPosition, Quaternion.identity) as GameObject;
+            GameObject bowl = Instantiate(objectShots[weapon - 1], startPosition, Quaternion.identity);
             bowl.transform.parent = transform;
         }
         else if (shotType == shotSelect.shotRegular3)
@@ -91,7 +91,7 @@ public class MyLauncher : MonoBehaviour
 
     void throwShot(GameObject shot, Vector3 forceDirection)
     {
-        GameObject currentShot = Instantiate(shot, startPosition, Quaternion.identity) as GameObject;
+        GameObject currentShot = Instantiate(shot, startPosition, Quaternion.identity);
         currentShot.transform.parent = transform;
 
         currentShot.transform.rotation = Quaternion.LookRotation(forceDirection);

@@ -92,7 +92,7 @@ public class Weapon_BallExplode : MonoBehaviour
             for( int i=0; i<splitPart.Length; i++)
             {
                 Vector3 splitPos = pos + splitPart[i];
-                splitParts[i] = Instantiate(splitPartObject, splitPos, rot) as GameObject;
+                splitParts[i] = Instantiate(splitPartObject, splitPos, rot);
                 // Parts take this object's parent, so they outlive the main part, which is
                 // destroyed straight after. They also keep whatever mainPart value the prefab
                 // holds.

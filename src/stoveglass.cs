@@ -37,7 +37,7 @@ public class stoveglass : MonoBehaviour {
 				if(ChaosPointFX){
 					Quaternion ROT = Quaternion.Euler(0f, 180f, 0f);
 					Vector3 POS = collider.transform.position;
-					GameObject Particles = Instantiate(ChaosPointFX,POS,ROT) as GameObject;
+					GameObject Particles = Instantiate(ChaosPointFX,POS,ROT);
 					// For example, a prefab scale of 1 with ChaosPointScale 2 becomes 2. The
 					// effect is removed after 1.5 s.
 					Particles.transform.localScale = Particles.transform.localScale * ChaosPointScale;
