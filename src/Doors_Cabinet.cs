@@ -32,13 +32,13 @@ public class Doors_Cabinet : MonoBehaviour {
 				randTimeB = Random.Range(4f, 6f);
 				// The integer Random.Range excludes its maximum, so opening speed is 1 to 4 and
 				// closing speed is 2 to 8.
-				doorAnimation.speed = (float)Random.Range(1, 5);
+				doorAnimation.speed = Random.Range(1, 5);
 				doorAnimation.Play("Open");
 				doorClosed = false;
 			} else {
 				randTimeA = Random.Range(2f, 4f);
 				randTimeB = Random.Range(5f, 9f);
-				doorAnimation.speed = (float)Random.Range(2, 9);
+				doorAnimation.speed = Random.Range(2, 9);
 				doorAnimation.Play("Close");
 				doorClosed = true;
 			}

@@ -64,7 +64,7 @@ public class PotExplosion : MonoBehaviour
 
         Vector3 popForce = new Vector3(Random.Range(-1100f, 1100f), Random.Range(1000f, 1800f), Random.Range(-500f, 1200f)); 
         currentModel.transform.rotation = Quaternion.Euler(0, 180, 0);
-        currentModelRB = currentModel.GetComponentInChildren<Rigidbody>() as Rigidbody;
+        currentModelRB = currentModel.GetComponentInChildren<Rigidbody>();
         currentModelRB.AddForce(popForce);
         currentModelRB.AddTorque(transform.right * -500);
 
