@@ -39,8 +39,8 @@ public class MetalDamage : MonoBehaviour
                 Vector3 position = contact.point + posOffSet;
                 Quaternion rotation = Quaternion.Euler(posRotation.x, posRotation.y, posRotation.z);
                 // The decal is parented here, so it moves with this object.
-                GameObject explosion = Instantiate(damageDecal, position, rotation, this.transform);
-                explosion.transform.localScale = new Vector3(decalScale.x, decalScale.y, decalScale.z);
+                GameObject decal = Instantiate(damageDecal, position, rotation, this.transform);
+                decal.transform.localScale = new Vector3(decalScale.x, decalScale.y, decalScale.z);
                 SoundControl.control.playAdjustedSoundFX(soundFx, 2, 0.8f, 0.5f);
             }
         }
