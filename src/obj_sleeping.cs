@@ -5,7 +5,7 @@ using UnityEngine;
 /// launcher hit or a cabinet door. runOnce guards all of these.
 /// </summary>
 public class obj_sleeping : MonoBehaviour {
-	Rigidbody mycollider;
+	Rigidbody rb;
 	public AudioClip hitSound;
 	public AudioClip hitfloorSound;
 	AudioSource source;
@@ -18,13 +18,13 @@ public class obj_sleeping : MonoBehaviour {
 	public float ChaosPointScale = 2;
 
 	void Start() {
-		mycollider = GetComponent<Rigidbody>();
+		rb = GetComponent<Rigidbody>();
 	}
 
 	void Update() {
 		// rotation.z is a quaternion component, not degrees. For a pure z roll, 0.7 is about 89°.
 		// The floor sound plays once.
-		if (mycollider.transform.rotation.z > 0.7f || mycollider.transform.rotation.z < -0.7f) {
+		if (rb.transform.rotation.z > 0.7f || rb.transform.rotation.z < -0.7f) {
 			if (runOnce2) {
 				source = GetComponent<AudioSource>();
 				source.PlayOneShot(hitfloorSound);
@@ -35,7 +35,7 @@ public class obj_sleeping : MonoBehaviour {
 
 	void OnTriggerEnter(Collider collider) {
 		if (collider.CompareTag("Tom") && runOnce) {
-			mycollider.isKinematic = false;
+			rb.isKinematic = false;
 			// Integer Random.Range excludes its max, so x is −2..1 and y is 0..3, with z fixed at
 			// 5.
 			Vector3 forcePosition = new Vector3(Random.Range(-2,2),Random.Range(0,4),5);
@@ -60,7 +60,7 @@ public class obj_sleeping : MonoBehaviour {
 		// This branch is checked first, so with setCollisionToAny a launcher hit gets the small
 		// random force and optional score, not the launcher branch.
 		if(setCollisionToAny && runOnce) {
-			mycollider.isKinematic = false;
+			rb.isKinematic = false;
 			Vector3 forcePosition = new Vector3(Random.Range(-2,2),Random.Range(0,4),5);
 			float forceRate = Random.Range(-100f,100f);
 			GetComponent<Rigidbody>().AddExplosionForce(forceRate, transform.position + forcePosition, 10.0f);
@@ -77,7 +77,7 @@ public class obj_sleeping : MonoBehaviour {
 		
 		//Hit by launcher object
 		else if (collision.gameObject.tag == "LauncherObject" && runOnce) {
-			mycollider.isKinematic = false;
+			rb.isKinematic = false;
 			Vector3 forcePosition = new Vector3(Random.Range(-2,2),Random.Range(0,4),5);
 			// Launcher hits always score and push much harder, with a force between 6000 and
 			// 10000.
