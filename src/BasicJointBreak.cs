@@ -23,9 +23,9 @@ public class BasicJointBreak : MonoBehaviour {
         {
             Quaternion newRotation = Quaternion.Euler(0, 180, 0);
             Vector3 centerPosition = transform.position;
-            GameObject bs = Instantiate(ChaosPointFX, centerPosition, newRotation);
-            bs.transform.localScale = bs.transform.localScale * ChaosPointScale;
-            Destroy(bs, 1.5f);
+            GameObject fx = Instantiate(ChaosPointFX, centerPosition, newRotation);
+            fx.transform.localScale = fx.transform.localScale * ChaosPointScale;
+            Destroy(fx, 1.5f);
         }
 
     }

@@ -86,8 +86,8 @@ public class Weapon_Ball : MonoBehaviour
             ContactPoint contact = collision.contacts[0];
             Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
             Vector3 pos = contact.point;
-            GameObject myObj = Instantiate(impactFX, pos, rot);
-            Destroy(myObj, 1f);
+            GameObject fx = Instantiate(impactFX, pos, rot);
+            Destroy(fx, 1f);
         }
 
         // The first hit starts the removal countdown. Later hits do not restart it.

@@ -123,11 +123,11 @@ public class Weapon_BallExplode : MonoBehaviour
             Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
             Vector3 pos = contact.point;
 
-            GameObject myObj = Instantiate(impactFX, pos, rot);
-            myObj.transform.parent = this.transform.parent;
-            myObj.transform.localScale *= 1.2f;
+            GameObject fx = Instantiate(impactFX, pos, rot);
+            fx.transform.parent = this.transform.parent;
+            fx.transform.localScale *= 1.2f;
         
-            Destroy(myObj, 1f);
+            Destroy(fx, 1f);
 
             killFlag = true;
             // After that hit, the part remains for maxLifePartDeath seconds before removal.

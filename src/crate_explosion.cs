@@ -94,10 +94,10 @@ public class crate_explosion : MonoBehaviour {
 				if(ChaosPointFX) { 
 					Quaternion spawnRotation = Quaternion.Euler(0 , 180 , 0);
 					Vector3 spawnPosition = GetComponent<Collider>().transform.position;
-					GameObject temp = Instantiate(ChaosPointFX, spawnPosition, spawnRotation);
+					GameObject fx = Instantiate(ChaosPointFX, spawnPosition, spawnRotation);
 					// The effect is scaled by ChaosPointScale and removed after 1.5 s.
-					temp.transform.localScale = temp.transform.localScale * ChaosPointScale;
-					Destroy(temp, 1.5f);
+					fx.transform.localScale = fx.transform.localScale * ChaosPointScale;
+					Destroy(fx, 1.5f);
 				}
 				
 				if(removeObstacle) {

@@ -93,9 +93,9 @@ public class obj_sleeping : MonoBehaviour {
 				ContactPoint cp = collision.contacts[0];
 				Quaternion spawnRotation = Quaternion.Euler(0, 180 , 0);
 				Vector3 spawnPosition = cp.point;
-				GameObject temp = Instantiate(ChaosPointFX, spawnPosition, spawnRotation);
-				temp.transform.localScale = temp.transform.localScale * ChaosPointScale;
-				Destroy(temp, 1.5f);
+				GameObject fx = Instantiate(ChaosPointFX, spawnPosition, spawnRotation);
+				fx.transform.localScale = fx.transform.localScale * ChaosPointScale;
+				Destroy(fx, 1.5f);
 			}
 			runOnce = false;
 		}
