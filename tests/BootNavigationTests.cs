@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Boot scene, menus and level navigation, and level progress (jobs 1 to 3).</summary>
+/// <summary>Boot scene, menus and level navigation, and level progress.</summary>
 public class BootNavigationTests : GameTest
 {
     static readonly string[] Levels = { "Intro", "Tutorial", "Level02", "Level04", "Level05", "Level06", "Level08", "ComingSoon" };

@@ -8,7 +8,7 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 6 (second half) and job 7: lane runners' misses, lane walkers' lanes.</summary>
+/// <summary>The targets besides the waypoint ones, lane runners' misses, lane walkers' lanes.</summary>
 public class LaneTargetTests : GameTest
 {
     const string C = "OnCollisionEnter", T = "OnTriggerEnter";
@@ -116,7 +116,7 @@ public class LaneTargetTests : GameTest
         }
     }
 
-    // Each job 6 target as its level holds it: the object, its landing, the player's hit, and what
+    // Each target as its level holds it: the object, its landing, the player's hit, and what
     // else the hit must leave behind.
     (GameObject, Action, Action, Func<bool>) Target(string script)
     {
@@ -272,7 +272,7 @@ public class LaneTargetTests : GameTest
         Assert.Equal(new[] { 0, 0, 3, 0 }, counts);
     }
 
-    // Issue 6, slip 2: the hit extends the deadline that Update reads.
+    // The hit extends the deadline that Update reads.
     [Fact]
     public void HitPepperPupOutlivesItsOriginalDeadline()
     {

@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 14: the online event, through OnlineClass against the stats service stand-in.</summary>
+/// <summary>The online event, through OnlineClass against the stats service stand-in.</summary>
 public class OnlineTests : GameTest, IDisposable
 {
     readonly StatsServer server;

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
 
-/// <summary>Job 6, first half: the waypoint targets (MoveToAlt, 2, 6, 7, 9, 10, 12, MoveToTutorial, PomohLvl11).</summary>
+/// <summary>The waypoint targets (MoveToAlt, 2, 6, 7, 9, 10, 12, MoveToTutorial, PomohLvl11).</summary>
 public class TargetTests : GameTest
 {
     static readonly AudioClip Clip = AudioClip.Create("fx", 100, 1, 44100, false);

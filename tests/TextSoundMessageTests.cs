@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 12 (text and panels), 13 (sound) and 17 (messages and small behaviours).</summary>
+/// <summary>Text and panels, sound, and messages and small behaviours.</summary>
 public class TextSoundMessageTests : GameTest
 {
     // A scene object whose script handles the messages an EventTrigger or VisibilityScript sends.
@@ -24,7 +24,7 @@ public class TextSoundMessageTests : GameTest
 
     static void RunTo(float time) => Engine.RunUntil(() => Time.time >= time, 100000, 0.05f);
 
-    // Job 12: "Go!\n" escape typed after the start delay, one character per step, '!' holding longer.
+    // The "Go!\n" escape typed after the start delay, one character per step, '!' holding longer.
     [Fact]
     public void TypedTextAppearsLetterByLetterWithLongPauseAfterBang()
     {
@@ -85,7 +85,7 @@ public class TextSoundMessageTests : GameTest
         finally { Input.SetMouseButtonDown(0, false); }
     }
 
-    // Job 13: the music ramp a level starts holds while the game is paused and ends at its volume.
+    // The music ramp a level starts holds while the game is paused and ends at its volume.
     [Fact]
     public void MusicRampHoldsDuringPauseAndEndsAtTarget()
     {
@@ -194,7 +194,7 @@ public class TextSoundMessageTests : GameTest
         Assert.Same(hit, handler.col);
     }
 
-    // Job 17: a trigger fires once, for a listed tag only, then switches its objects.
+    // A trigger fires once, for a listed tag only, then switches its objects.
     [Fact]
     public void TriggerAndVisibilityMessagesReachTheirTarget()
     {

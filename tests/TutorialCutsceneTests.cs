@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 10 and 11: the tutorial's steps, the level 2 and 5 intros, the comic cutscene and
+/// <summary>The tutorial's steps, the level 2 and 5 intros, the comic cutscene and
 /// the coming-soon scene.</summary>
 public class TutorialCutsceneTests : GameTest
 {
