@@ -111,24 +111,24 @@ void Start () {
     private IEnumerator PomohDisappear(float totalTime)
     {
         startScale = transform.localScale;
-        float endVar = startScale.x / 10;
-        float endVar2 = hitParticleFX1.transform.localScale.x / 10;
+        float endScale = startScale.x / 10;
+        float fxEndScale = hitParticleFX1.transform.localScale.x / 10;
         float startTime = Time.time;
         while (Time.time < (startTime + totalTime))
         {
 
-            float currentVal = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
             // This lerps from the current FX scale each frame, so it shrinks fast at first and
             // does not reach a tenth by the end.
-            float currentVal2 = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
+            float fxScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
 
-            transform.localScale = new Vector3(currentVal, currentVal, currentVal);
-            hitParticleFX1.transform.localScale = new Vector3(currentVal2, currentVal2, currentVal2);
+            transform.localScale = new Vector3(scale, scale, scale);
+            hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale, fxScale);
             yield return null;
         }
 
         // Only the body is snapped to its final size; the FX keeps the last lerped scale.
-        transform.localScale = new Vector3(endVar, endVar, endVar);
+        transform.localScale = new Vector3(endScale, endScale, endScale);
 
         // BreakableWall explodes once this count is 3 or lower, play is on and more than 5 s have
         // passed.

@@ -125,15 +125,15 @@ public class ComingSoon_Tom : MonoBehaviour {
 			Vector3 startScale = transform.localScale;
 			// Shrinks uniformly to a tenth of the current x scale, for example 1.4 to 0.14, over
 			// totalTime and then destroys the object.
-			var endVar = startScale.x / 10;
+			var endScale = startScale.x / 10;
 
 			var startTime = Time.time;
 			while (Time.time < startTime + totalTime) {
-				var lerp = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
-				transform.localScale = new Vector3(lerp, lerp, lerp);
+				var scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
+				transform.localScale = new Vector3(scale, scale, scale);
 				yield return null;
 			}
-			transform.localScale = new Vector3(endVar, endVar, endVar);
+			transform.localScale = new Vector3(endScale, endScale, endScale);
 			Destroy(gameObject);
 		}
 	}

@@ -282,26 +282,26 @@ public class MoveToAlt : MonoBehaviour
         // Shrinks uniformly to a tenth of the current x scale over totalTime. For example, x 1.4
         // ends at 0.14 after 0.6 s.
         startScale = transform.localScale;
-        float endVar = startScale.x / 10;
+        float endScale = startScale.x / 10;
 
-        float endVar2 = hitParticleFX1.transform.localScale.x / 10;
+        float fxEndScale = hitParticleFX1.transform.localScale.x / 10;
 
         float startTime = Time.time;
 
         while (Time.time < startTime + totalTime)
         {
-            float lerpVar = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
 
             // The FX starts each frame from its current scale rather than a fixed start, so it
-            // nears endVar2 sooner than the body does.
-            float lerpVar2 = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
+            // nears fxEndScale sooner than the body does.
+            float fxScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
 
-            transform.localScale = new Vector3(lerpVar, lerpVar, lerpVar);
-            hitParticleFX1.transform.localScale = new Vector3(lerpVar2, lerpVar2, lerpVar2);
+            transform.localScale = new Vector3(scale, scale, scale);
+            hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale, fxScale);
             yield return null;
         }
 
-        transform.localScale = new Vector3(endVar, endVar, endVar);
+        transform.localScale = new Vector3(endScale, endScale, endScale);
         // Balances the increment made in Start.
         GameControl.control.availableTargets--;
         Destroy(this.gameObject);

@@ -319,21 +319,21 @@ public class MoveToAlt2 : MonoBehaviour {
         // Scale is captured when shrinking starts and ends at a tenth, e.g. 1.3 to 0.13 over 0.6
         // s. Only x is used, so the result is uniform.
         startScale = transform.localScale;
-        var endVar = startScale.x / 10f;
-        var endVar2 = hitParticleFX1.transform.localScale.x / 10f;
+        var endScale = startScale.x / 10f;
+        var fxEndScale = hitParticleFX1.transform.localScale.x / 10f;
 
         float startTime = Time.time;
         while (Time.time < startTime + totalTime) {
-            float lerp = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
-            // lerp2 starts from the effect's current scale each frame, so it closes in faster than
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
+            // fxScale starts from the effect's current scale each frame, so it closes in faster than
             // linearly.
-            float lerp2 = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
-            transform.localScale = new Vector3(lerp, lerp, lerp);
-            hitParticleFX1.transform.localScale = new Vector3(lerp2, lerp2, lerp2);
+            float fxScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
+            transform.localScale = new Vector3(scale, scale, scale);
+            hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale, fxScale);
             yield return null;
         }
 
-        transform.localScale = new Vector3(endVar, endVar, endVar);
+        transform.localScale = new Vector3(endScale, endScale, endScale);
 
         // This is the only place the availableTargets count added in Start is taken back.
         GameControl.control.availableTargets += -1;

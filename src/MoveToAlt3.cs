@@ -160,20 +160,20 @@ public class MoveToAlt3 : MonoBehaviour {
 
     IEnumerator PomohDisappear(float totalTime) {
         var startScale = this.transform.localScale;
-        var endVar1 = startScale.x / 10f;
-        var endVar2 = hitParticleFX1.transform.localScale.x / 10f;
+        var endScale = startScale.x / 10f;
+        var fxEndScale = hitParticleFX1.transform.localScale.x / 10f;
 
 
         float startTime = Time.time;
         while (Time.time < startTime + totalTime) {
-            float lerp = Mathf.Lerp(startScale.x, endVar1, (Time.time - startTime) / totalTime);
-            float lerp2 = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
-            this.transform.localScale = new Vector3(lerp, lerp, lerp);
-            hitParticleFX1.transform.localScale = new Vector3(lerp2, lerp2, lerp2);
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
+            float fxScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
+            this.transform.localScale = new Vector3(scale, scale, scale);
+            hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale, fxScale);
             yield return null;
         }
 
-        transform.localScale = new Vector3(endVar1, endVar1, endVar1);
+        transform.localScale = new Vector3(endScale, endScale, endScale);
 
         Level02Control.control.activeTargets -= 1;
         Level02Control.control.totalTargetsRemaining -= 1;

@@ -163,20 +163,20 @@ public class MoveToAlt5 : MonoBehaviour
     IEnumerator PomohDisappear(float totalTime)
     {
         Vector3 startScale = transform.localScale;
-        float endVar = startScale.x / 10;
-        float endVar2 = hitParticleFX1.transform.localScale.x / 10;
+        float endScale = startScale.x / 10;
+        float fxEndScale = hitParticleFX1.transform.localScale.x / 10;
         float startTime = Time.time;
 
         while (Time.time < startTime + totalTime)
         {
-            float lerp = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
-            float lerp2 = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
-            transform.localScale = new Vector3(lerp, lerp, lerp);
-            hitParticleFX1.transform.localScale = new Vector3(lerp2, lerp2, lerp2);
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
+            float fxScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
+            transform.localScale = new Vector3(scale, scale, scale);
+            hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale, fxScale);
 
             yield return null;
         }
-        transform.localScale = new Vector3(endVar, endVar, endVar);
+        transform.localScale = new Vector3(endScale, endScale, endScale);
         // Both counters drop only when the object is destroyed.
         Level05Control.control.activeTargets--;
         Level05Control.control.totalTargetsRemaining--;

@@ -121,14 +121,14 @@ public class PomohAltIntro : MonoBehaviour
 
 		Vector3 startScale = transform.localScale;
 		// The end scale is a tenth of the start, e.g. 2 becomes 0.2.
-		float endVar = startScale.x / 10;
+		float endScale = startScale.x / 10;
 
 		float hitParticleFX1Scale = hitParticleFX1.transform.localScale.x / 10;
 
 		float startTime = Time.time;
 		while (Time.time < startTime + totalTime)
 		{
-			float scale = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
+			float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
 			// This lerps from the particle's current scale each frame, so it eases toward a tenth
 			// rather than moving linearly.
 			float hitParticleScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, hitParticleFX1Scale, (Time.time - startTime) / totalTime);
@@ -136,7 +136,7 @@ public class PomohAltIntro : MonoBehaviour
 			hitParticleFX1.transform.localScale = new Vector3(hitParticleScale, hitParticleScale, hitParticleScale);
 			yield return null;
 		}
-		transform.localScale = new Vector3(endVar, endVar, endVar);
+		transform.localScale = new Vector3(endScale, endScale, endScale);
 		// The coroutine runs up to its first yield right away, so disappearFX is unparented before
 		// the parent is destroyed below.
 		StartCoroutine(PomohDisappearFX(0.8f));

@@ -233,20 +233,20 @@ public class PomohLvl11 : MonoBehaviour
     IEnumerator PomohDisappear(float totalTime)
     {
         Vector3 startScale = transform.localScale;
-        float endVar = startScale.x / 10;
+        float endScale = startScale.x / 10;
 
         float hitParticleFX1Scale = hitParticleFX1.transform.localScale.x / 10;
 
         float startTime = Time.time;
         while (Time.time < startTime + totalTime)
         {
-            float scale = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
             float hitParticleScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, hitParticleFX1Scale, (Time.time - startTime) / totalTime);
             transform.localScale = new Vector3(scale, scale, scale);
             hitParticleFX1.transform.localScale = new Vector3(hitParticleScale, hitParticleScale, hitParticleScale);
             yield return null;
         }
-        transform.localScale = new Vector3(endVar, endVar, endVar);
+        transform.localScale = new Vector3(endScale, endScale, endScale);
         // Decremented before Destroy so the count stays in step.
         GameControl.control.availableTargets--;
         Destroy(gameObject);
