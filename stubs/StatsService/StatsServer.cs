@@ -109,9 +109,9 @@ public class StatsServer
     public static float Percentile(List<int> sorted, float percentile)
     {
         float r = (sorted.Count - 1) * percentile + 1;
-        int re = (int)r;
-        if (re >= sorted.Count) return sorted[sorted.Count - 1];
-        return sorted[re - 1] + (r - re) * (sorted[re] - sorted[re - 1]);
+        int rank = (int)r;
+        if (rank >= sorted.Count) return sorted[sorted.Count - 1];
+        return sorted[rank - 1] + (r - rank) * (sorted[rank] - sorted[rank - 1]);
     }
 
     private static Dictionary<string, string> ParseForm(string body)
