@@ -528,7 +528,7 @@ public class TutorialScript : MonoBehaviour
     {
         yield return new WaitForSeconds(startDelay);
 
-        //Set game status to Main Menu
+        //Set game status to playing
         GameControl.control.gameStatus = 1;
 
         //Control - Set Available Targets to 0

@@ -51,7 +51,7 @@ public class secretlevelselect : MonoBehaviour {
 			GameControl.control.CurrentSessionData[i].Unlocked = true;
 		}
 		
-		// reset the savefile.
+		// copy the unlocked levels into the savefile.
 		SaveFile sFile = SaveFile.Load(false, false);
 		// Copies by the file's count, so CurrentSessionData needs at least as many entries as
 		// SaveDataList or indexing throws.
