@@ -37,10 +37,10 @@ void Start () {
         // This is the range formula solved for speed, v² = d·g / sin 2θ, so it holds v squared.
         // Example: d 20, g 10 and 60° give 230.9, so v is 15.2. At 0° or 90° the sine is 0 and the
         // result is infinite.
-        float projectile_Velocity = target_Distance / (Mathf.Sin(2 * launchAngle * Mathf.Deg2Rad) / artificalGravity);
+        float velocitySquared = target_Distance / (Mathf.Sin(2 * launchAngle * Mathf.Deg2Rad) / artificalGravity);
 
-        float Vx = Mathf.Sqrt(projectile_Velocity) * Mathf.Cos(launchAngle * Mathf.Deg2Rad);
-        float Vy = Mathf.Sqrt(projectile_Velocity) * Mathf.Sin(launchAngle * Mathf.Deg2Rad);
+        float Vx = Mathf.Sqrt(velocitySquared) * Mathf.Cos(launchAngle * Mathf.Deg2Rad);
+        float Vy = Mathf.Sqrt(velocitySquared) * Mathf.Sin(launchAngle * Mathf.Deg2Rad);
 
         // Continuing the example: Vx is 7.6, Vy is 13.2 and the flight takes 2.63 s, which also
         // equals 2·Vy/g.

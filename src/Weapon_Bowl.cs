@@ -89,10 +89,10 @@ public class Weapon_Bowl : MonoBehaviour {
 			
 		// This holds speed squared, from v² = d·g / sin(2θ). At 45° with d = 15 and g = 30 it is
 		// 450, so Vx = Vy ≈ 15 and the flight lasts 1 s.
-		float projectile_Velocity = target_Distance / (Mathf.Sin(2 * launchAngle * Mathf.Deg2Rad) / artificalGravity);
+		float velocitySquared = target_Distance / (Mathf.Sin(2 * launchAngle * Mathf.Deg2Rad) / artificalGravity);
 			
-		float Vx = Mathf.Sqrt(projectile_Velocity) * Mathf.Cos(launchAngle * Mathf.Deg2Rad);
-		float Vy = Mathf.Sqrt(projectile_Velocity) * Mathf.Sin(launchAngle * Mathf.Deg2Rad);
+		float Vx = Mathf.Sqrt(velocitySquared) * Mathf.Cos(launchAngle * Mathf.Deg2Rad);
+		float Vy = Mathf.Sqrt(velocitySquared) * Mathf.Sin(launchAngle * Mathf.Deg2Rad);
 			
 		float flightDuration = target_Distance / Vx;
 		
