@@ -503,7 +503,7 @@ public class PepperPup_Lvl9 : MonoBehaviour
     }
     /// <summary>
     /// Flies the pup along a ballistic arc to targetCoordinates. From range R = v²·sin(2θ)/g,
-    /// projectile_Velocity holds v². Example: distance 10, angle 60 and gravity 10 give v² ≈ 115.5,
+    /// velocitySquared holds v². Example: distance 10, angle 60 and gravity 10 give v² ≈ 115.5,
     /// v ≈ 10.75, Vx ≈ 5.37, Vy ≈ 9.31 and a flight of about 1.86 s.
     /// </summary>
     IEnumerator SimulateProjectile()
@@ -516,10 +516,10 @@ public class PepperPup_Lvl9 : MonoBehaviour
         // Calculate distance to target
         float target_Distance = Vector3.Distance(Projectile.position, targetCoordinates);
         // Calculate the velocity needed to throw the object to the target at specified angle.
-        float projectile_Velocity = target_Distance / (Mathf.Sin(2 * launchAngle * Mathf.Deg2Rad) / artificalGravity);
+        float velocitySquared = target_Distance / (Mathf.Sin(2 * launchAngle * Mathf.Deg2Rad) / artificalGravity);
         // Extract the X  Y componenent of the velocity
-        float Vx = Mathf.Sqrt(projectile_Velocity) * Mathf.Cos(launchAngle * Mathf.Deg2Rad);
-        float Vy = Mathf.Sqrt(projectile_Velocity) * Mathf.Sin(launchAngle * Mathf.Deg2Rad);
+        float Vx = Mathf.Sqrt(velocitySquared) * Mathf.Cos(launchAngle * Mathf.Deg2Rad);
+        float Vy = Mathf.Sqrt(velocitySquared) * Mathf.Sin(launchAngle * Mathf.Deg2Rad);
         // Calculate flight time.
         float flightDuration = target_Distance / Vx;
         // Rotate projectile to face the target.
@@ -580,16 +580,16 @@ public class PepperPup_Lvl9 : MonoBehaviour
 
         // Grows by 100 per stage level and is capped at 1500, which stage 9 reaches. Example:
         // stage 3 gives 900.
-        float LaunchForceMultiplier = 600 + 1000 * Level08Control.control.currentStageLevel * 0.1f;
+        float maxUpForce = 600 + 1000 * Level08Control.control.currentStageLevel * 0.1f;
 
-        if (LaunchForceMultiplier > 1500)
+        if (maxUpForce > 1500)
         {
-            LaunchForceMultiplier = 1500;
+            maxUpForce = 1500;
         }
 
         // The int overload gives an x offset of -50..49. The y range uses the float overload
         // because its max is a float.
-        Vector3 LaunchForce = new Vector3(Random.Range(-50, 50), Random.Range(400, LaunchForceMultiplier), Random.Range(-100, -300));
+        Vector3 LaunchForce = new Vector3(Random.Range(-50, 50), Random.Range(400, maxUpForce), Random.Range(-100, -300));
         transform.rotation = Quaternion.Euler(0, 180f, 0);
 
         rb.AddForce(LaunchForce);
