@@ -209,11 +209,11 @@ public class MoveToTutorial : MonoBehaviour
 			am_i_hit = true;
 
             //Drop4.4 extra effect
-            ContactPoint cpp = collision.contacts[0];
-            Quaternion rotationp = Quaternion.FromToRotation(Vector3.up, cpp.normal);
-            Vector3 positionp = cpp.point;
-            var hittedp = Instantiate(hitParticleFX2, positionp, rotationp);
-            Destroy(hittedp, 1.5f);
+            ContactPoint contact = collision.contacts[0];
+            Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
+            Vector3 pos = contact.point;
+            var hitParticleFX2b = Instantiate(hitParticleFX2, pos, rot);
+            Destroy(hitParticleFX2b, 1.5f);
 
 
 
