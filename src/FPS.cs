@@ -40,8 +40,8 @@ public class FPS : MonoBehaviour
 			float minutes = Mathf.Floor(elapsedTime/60);
 			float seconds = Mathf.Floor(elapsedTime%60);
 			// Hundredths of a second. At 75.25 s elapsed the clock reads 01:15:025.
-			float miliseconds = (elapsedTime*100)%100;
-            string text = string.Format("{0:0.0} ms ({1:0.} fps) Time: {2:00}:{3:00}:{4:000}", msec, fps, minutes, seconds, miliseconds);
+			float hundredths = (elapsedTime*100)%100;
+            string text = string.Format("{0:0.0} ms ({1:0.} fps) Time: {2:00}:{3:00}:{4:000}", msec, fps, minutes, seconds, hundredths);
             GUI.Label(rect, text, style);
 		}
 
